@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class CheckIsZendeskUserRegisteredResponse :BaseWebResponse
+{
+    public string registered;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class GetProductResponse : BaseResponse
+{
+    public HomeProductResponse data;
+}

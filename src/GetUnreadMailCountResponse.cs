@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class GetUnreadMailCountResponse : BaseResponse
+{
+    public int num_unread;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class GetXPTResponse : BaseResponse
+{
+    public int xpoint;
+}

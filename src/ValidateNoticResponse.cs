@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ValidateNoticResponse
+{
+    public string title;
+    public string description;
+}

@@ -1,0 +1,10 @@
+public class Video
+{
+    public string deviceNumber;
+    public bool isReady;
+    public EMVideoStatus status;
+    public Video()
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+public class Zendesk
+{
+    public string registered;
+    public Zendesk()
+    {
+
+    }
+}
