@@ -60,8 +60,8 @@ public class Localizable
     public static string GetErrorString(EMErrorCode errorCode)
     {
         string str = GetStringFromEnum(errorCode);
-        // OK is exempt, so an empty OK text is returned as is rather than replaced.
-        if (errorCode != EMErrorCode.OK && string.IsNullOrEmpty(str))
+        // SUCCESS is exempt, so an empty SUCCESS text is returned as is rather than replaced.
+        if (errorCode != EMErrorCode.SUCCESS && string.IsNullOrEmpty(str))
         {
             str = GetStringFromEnum(EMErrorCode.SERVER_ERROR);
         } 

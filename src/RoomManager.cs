@@ -50,7 +50,7 @@ public class RoomManager
     {
         // 检查玩家能否离开房间
         EMErrorCode checkError = GetRoom().CheckCanLeaveRoom();
-        if(checkError == EMErrorCode.EM_OK)
+        if(checkError == EMErrorCode.SUCCESS)
         {
             loading = true;
 
@@ -81,7 +81,7 @@ public class RoomManager
     {
         // 检查机台状态和玩家状态
         EMErrorCode checkError = GetRoom().CheckCanConnectDevice(UserManager.hasLogin);
-        if(checkError == EMErrorCode.EM_OK)
+        if(checkError == EMErrorCode.SUCCESS)
         {
             loading = true;
 
@@ -129,7 +129,7 @@ public class RoomManager
     {
         // 检查机台状态和玩家状态
         EMErrorCode checkError = GetRoom().CheckCanBooking(UserManager.GetUser().mCoin);
-        if (checkError == EMErrorCode.EM_OK)
+        if (checkError == EMErrorCode.SUCCESS)
         {
             loading = true;
 
@@ -168,7 +168,7 @@ public class RoomManager
     {
         // 检查机台状态和玩家状态
         EMErrorCode checkError = GetRoom().CheckCanCancelBooking(UserManager.GetUser().playState);
-        if(checkError == EMErrorCode.EM_OK)
+        if(checkError == EMErrorCode.SUCCESS)
         {
             loading = true;
 
@@ -236,7 +236,7 @@ public class RoomManager
     {
         // 检查机台状态和玩家状态
         EMErrorCode checkError = GetRoom().CheckCancelReadyStartGameCallback(UserManager.GetUser().playState);
-        if (checkError == EMErrorCode.EM_OK)
+        if (checkError == EMErrorCode.SUCCESS)
         {
             loading = true;
 
@@ -269,7 +269,7 @@ public class RoomManager
     public static EMErrorCode DelayReadyStartGame()
     {
         EMErrorCode checkError = GetRoom().CheckDelayReadyStartGameCallback(UserManager.GetUser().playState);
-        if (checkError == EMErrorCode.EM_OK)
+        if (checkError == EMErrorCode.SUCCESS)
         {
             loading = true;
 
@@ -302,7 +302,7 @@ public class RoomManager
         EMErrorCode checkError = GetRoom().CheckCanStartGame(UserManager.GetUser().playState, 
                                                              UserManager.GetUser().mCoin, 
                                                              VideoManager.GetVideo().status);
-        if (checkError == EMErrorCode.EM_OK)
+        if (checkError == EMErrorCode.SUCCESS)
         {
             loading = true;
             UserManager.GetUser().playState = EMPlayState.EMPLAY_PLAY_WAITTING;
@@ -362,7 +362,7 @@ public class RoomManager
     public static EMErrorCode DownClaw()
     {
         EMErrorCode checkError = GetRoom().CheckCanDownClaw(UserManager.GetUser().playState);
-        if(checkError == EMErrorCode.EM_OK)
+        if(checkError == EMErrorCode.SUCCESS)
         {
             loading = true;
 

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 
 using LiveGameSDK;
+using LiveGameSDK.Protocol;
 
 public class VideoManager
 {

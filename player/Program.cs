@@ -1,0 +1,65 @@
+// Runs the game: LaunchScene first, frames paced to real time until Application.Quit or Ctrl+C.
+// The screen is printed a moment after each scene loads (once its requests have answered) and
+// whenever Enter is pressed; a line naming a button presses it, "name=text" types into an input.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    static readonly ConcurrentQueue<string> input = new ConcurrentQueue<string>();
+
+    public static void Main()
+    {
+        Tables.Register();
+        bool stop = false;
+        Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop = true; };
+        new Thread(() => { string line; while ((line = Console.ReadLine()) != null) input.Enqueue(line); }) { IsBackground = true }.Start();
+
+        int settle = -1;
+        SceneManager.sceneLoaded += (scene, mode) => settle = 0;
+        SceneManager.LoadScene("LaunchScene");
+        var clock = Stopwatch.StartNew();
+        for (long frame = 1; !stop && !Host.QuitRequested; frame++)
+        {
+            Host.Step();
+            if (settle >= 0 && ++settle >= 30 && (UnityWebRequest.InFlight == 0 || settle > 300))
+            {
+                settle = -1;
+                PrintScreen();
+            }
+            while (input.TryDequeue(out string line)) Command(line.Trim());
+            long wait = frame * 1000 / 60 - clock.ElapsedMilliseconds;
+            if (wait > 0) Thread.Sleep((int)wait);
+        }
+    }
+
+    static void PrintScreen()
+    {
+        Console.WriteLine("---- screen ----");
+        Console.Write(Host.Screen());
+        Console.WriteLine("----------------");
+    }
+
+    static void Command(string line)
+    {
+        if (line.Length == 0)
+        {
+            PrintScreen();
+            return;
+        }
+        int eq = line.IndexOf('=');
+        string name = eq < 0 ? line : line.Substring(0, eq);
+        GameObject go = GameObject.Find(name);
+        if (go != null && eq >= 0 && go.GetComponent<InputField>() != null) go.GetComponent<InputField>().text = line.Substring(eq + 1);
+        else if (go != null && go.GetComponent<Toggle>() != null) go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
+        else if (go != null && go.GetComponent<Button>() != null) go.GetComponent<Button>().Press();
+        else Console.WriteLine("no active button or input named " + name);
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for the Android web-view plugin (com.uiwebview.UiWebViewPlugin). Showing the view fetches
+// the page through UNITY_SERVER; a page that answers {"callback": name, "message": text} sends that
+// callback to the game object, as the page's script would through the plugin's bridge.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
+using UnityEngine.Networking;
+
+namespace UnityEngine
+{
+    [JavaClass("com.uiwebview.UiWebViewPlugin")]
+    public class UiWebViewPlugin
+    {
+        static readonly HttpClient client = new HttpClient();
+        readonly HashSet<string> messageNames = new HashSet<string>();
+        string objectName, url;
+
+        public void UIWebViewInit(string objectName, string url)
+        {
+            this.objectName = objectName;
+            this.url = url;
+        }
+
+        public void UIWebViewShowWebView()
+        {
+            Console.WriteLine("[web view] " + url);
+            string target = UnityWebRequest.Redirect(url);
+            Task.Run(async () =>
+            {
+                try
+                {
+                    using (JsonDocument page = JsonDocument.Parse(await client.GetStringAsync(target)))
+                    {
+                        string callback = page.RootElement.GetProperty("callback").GetString();
+                        string message = page.RootElement.TryGetProperty("message", out JsonElement m) ? m.GetRawText() : "";
+                        if (m.ValueKind == JsonValueKind.String) message = m.GetString();
+                        Host.Post(() =>
+                        {
+                            if (messageNames.Contains(callback)) GameObject.Find(objectName)?.SendMessage(callback, message);
+                        });
+                    }
+                }
+                catch (Exception)
+                {
+                    // A page with no callback leaves the view open, as a page the player reads.
+                }
+            });
+        }
+
+        public void UIWebViewEvaluateJS(string js) { Console.WriteLine("[web view] js: " + js); }
+        public void UIWebViewAddScriptMessageName(string objectName, string name) { messageNames.Add(name); }
+        public void UIWebViewDestroy() { Console.WriteLine("[web view] destroyed"); }
+
+        public void UIWebViewClose()
+        {
+            Console.WriteLine("[web view] closed");
+            AndroidJavaObject.UnitySendMessage(objectName, "Destroy", "");
+        }
+    }
+}

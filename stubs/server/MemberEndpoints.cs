@@ -1,0 +1,54 @@
+// Stand-in for the game's HTTP backend: member login, token refresh and user info.
+public static class MemberEndpoints
+{
+    public static void Map(WebApplication app)
+    {
+        app.MapPost("/public/v1/registerOrLoginUser", async (HttpRequest request) =>
+        {
+            Dictionary<string, string> body = await Reply.Body(request);
+            string accRef = body.GetValueOrDefault("acc-ref");
+            if (string.IsNullOrEmpty(accRef))
+            {
+                return Reply.Error(400, 10002, "acc-ref is missing");
+            }
+            ServerUser user = ServerData.FindOrCreateUser(accRef, body.GetValueOrDefault("partner-id"));
+            ServerSession session = ServerData.IssueTokens(user.UserId);
+            return Reply.Ok(new
+            {
+                user_id = user.UserId,
+                access_token = session.AccessToken,
+                token_type = "Bearer",
+                expires_in = ServerData.TokenSeconds,
+                refresh_token = session.RefreshToken,
+            });
+        });
+
+        app.MapPost("/public/v1/refreshToken", async (HttpRequest request) =>
+        {
+            Dictionary<string, string> body = await Reply.Body(request);
+            ServerSession session = ServerData.Refresh(body.GetValueOrDefault("refresh-token"));
+            if (session == null)
+            {
+                return Reply.Error(400, 10008, "login expired");
+            }
+            return Reply.Ok(new
+            {
+                access_token = session.AccessToken,
+                token_type = "Bearer",
+                expires_in = ServerData.TokenSeconds,
+                refresh_token = session.RefreshToken,
+            });
+        });
+
+        app.MapGet("/public/v1/getUserInfo", (HttpContext context) => Reply.WithUser(context, user => Reply.Ok(new
+        {
+            errCode = 0,
+            is_xpt_binded = user.IsXptBinded,
+            m_coin = user.MCoin,
+            is_paid_user = user.IsPaidUser,
+            latest_slot_id = user.LatestSlotId,
+            binded_partner_id = user.BindedPartnerId,
+            addresses = user.Addresses.Select(a => a.ToJson()).ToList(),
+        })));
+    }
+}

@@ -1,0 +1,217 @@
+// Stand-in for the game's HTTP backend: the in-memory state, seeded at start and by Reset().
+public class ServerUser
+{
+    public string UserId;
+    public string AccRef;
+    public string PartnerId = "";
+    public int MCoin = 100;
+    public bool IsXptBinded;
+    public bool IsPaidUser;
+    public int LatestSlotId;
+    public string BindedPartnerId = "";
+    public List<ServerAddress> Addresses = new List<ServerAddress>();
+}
+
+public class ServerAddress
+{
+    public int SlotId;
+    public string FullName = "";
+    public string Phone = "";
+    public string Address = "";
+    public string Email = "";
+    public bool IsDefault;
+
+    public object ToJson()
+    {
+        return new { slot_id = SlotId, full_name = FullName, phone = Phone, address = Address, email = Email, is_default = IsDefault };
+    }
+}
+
+public class ServerBanner
+{
+    public long StartTime;
+    public long EndTime;
+    public int TapEventType;
+    public string TapContent = "";
+    public string ImgPath = "";
+    public int Order;
+}
+
+// One login: an access token (with its expiry) and the refresh token that replaces it.
+public class ServerSession
+{
+    public string UserId;
+    public string AccessToken;
+    public string RefreshToken;
+    public DateTime Expires;
+}
+
+public static class ServerData
+{
+    // Handlers lock this while they read or change the state.
+    public static readonly object Gate = new object();
+
+    public static DateTime SeedTime;
+
+    // validate.json
+    public static string AppVersion;
+    public static string AppVersionReview;
+    public static string RedirectUrl;
+    public static string MaintenanceUrl;
+    public static int ServerStatus;
+    public static string NoticeTitle;
+    public static string NoticeDescription;
+    public static int AvCustomMode;
+    public static int AvrCustomMode;
+
+    // getua
+    public static string PartnerLink;
+
+    // banner.json
+    public static string BannerVersion;
+    public static string BannerDomain;
+    public static List<ServerBanner> Banners;
+
+    // members and their logins
+    public static int TokenSeconds;
+    public static int NextUserId;
+    public static Dictionary<string, ServerUser> Users;
+    public static Dictionary<string, ServerSession> SessionsByAccess;
+    public static Dictionary<string, ServerSession> SessionsByRefresh;
+
+    static ServerData()
+    {
+        Reset();
+    }
+
+    public static void Reset()
+    {
+        lock (Gate)
+        {
+            SeedTime = DateTime.UtcNow;
+            AppVersion = "1.0.0";
+            AppVersionReview = "0.0.1";
+            RedirectUrl = "https://www.app-site.example/update";
+            MaintenanceUrl = "https://www.app-site.example/maintenance";
+            ServerStatus = 1;
+            NoticeTitle = "Maintenance";
+            NoticeDescription = "The machines are being serviced.";
+            AvCustomMode = 0;
+            AvrCustomMode = 0;
+            PartnerLink = "";
+
+            BannerVersion = "3";
+            BannerDomain = "https://worker-v0202.membersvc.example/banner/";
+            long start = Ms(SeedTime.AddDays(-1));
+            long end = Ms(SeedTime.AddDays(30));
+            Banners = new List<ServerBanner>
+            {
+                new ServerBanner { StartTime = start, EndTime = end, TapEventType = 1, TapContent = "https://www.app-site.example/news", ImgPath = "banner_01.png", Order = 1 },
+                new ServerBanner { StartTime = start, EndTime = end, TapEventType = 1, TapContent = "https://www.app-site.example/events", ImgPath = "banner_02.png", Order = 2 },
+                new ServerBanner { StartTime = start, EndTime = end, TapEventType = 0, TapContent = "", ImgPath = "banner_03.png", Order = 3 },
+            };
+
+            TokenSeconds = 86400;
+            NextUserId = 10001;
+            Users = new Dictionary<string, ServerUser>();
+            SessionsByAccess = new Dictionary<string, ServerSession>();
+            SessionsByRefresh = new Dictionary<string, ServerSession>();
+        }
+    }
+
+    public static long Ms(DateTime time)
+    {
+        return new DateTimeOffset(time.ToUniversalTime()).ToUnixTimeMilliseconds();
+    }
+
+    public static ServerUser FindOrCreateUser(string accRef, string partnerId)
+    {
+        lock (Gate)
+        {
+            foreach (ServerUser user in Users.Values)
+            {
+                if (user.AccRef == accRef)
+                {
+                    return user;
+                }
+            }
+            ServerUser created = new ServerUser { UserId = (NextUserId++).ToString(), AccRef = accRef, PartnerId = partnerId ?? "" };
+            Users[created.UserId] = created;
+            return created;
+        }
+    }
+
+    public static ServerSession IssueTokens(string userId)
+    {
+        lock (Gate)
+        {
+            ServerSession session = new ServerSession
+            {
+                UserId = userId,
+                AccessToken = Guid.NewGuid().ToString("N"),
+                RefreshToken = Guid.NewGuid().ToString("N"),
+                Expires = DateTime.UtcNow.AddSeconds(TokenSeconds),
+            };
+            SessionsByAccess[session.AccessToken] = session;
+            SessionsByRefresh[session.RefreshToken] = session;
+            return session;
+        }
+    }
+
+    // Replaces the login behind refreshToken with a new one; null when the refresh token is unknown.
+    public static ServerSession Refresh(string refreshToken)
+    {
+        lock (Gate)
+        {
+            if (refreshToken == null || !SessionsByRefresh.TryGetValue(refreshToken, out ServerSession old))
+            {
+                return null;
+            }
+            SessionsByAccess.Remove(old.AccessToken);
+            SessionsByRefresh.Remove(old.RefreshToken);
+            return IssueTokens(old.UserId);
+        }
+    }
+
+    // The user behind a live access token, or null when unknown or expired.
+    public static ServerUser UserForToken(string accessToken)
+    {
+        lock (Gate)
+        {
+            if (accessToken == null || !SessionsByAccess.TryGetValue(accessToken, out ServerSession session))
+            {
+                return null;
+            }
+            if (session.Expires <= DateTime.UtcNow)
+            {
+                return null;
+            }
+            return Users.GetValueOrDefault(session.UserId);
+        }
+    }
+
+    // Makes an access token expired (its refresh token still works).
+    public static void ExpireAccessToken(string accessToken)
+    {
+        lock (Gate)
+        {
+            if (SessionsByAccess.TryGetValue(accessToken, out ServerSession session))
+            {
+                session.Expires = DateTime.UtcNow.AddSeconds(-1);
+            }
+        }
+    }
+
+    // Drops the login behind a refresh token, so refreshing it is refused.
+    public static void ExpireRefreshToken(string refreshToken)
+    {
+        lock (Gate)
+        {
+            if (SessionsByRefresh.TryGetValue(refreshToken, out ServerSession session))
+            {
+                SessionsByAccess.Remove(session.AccessToken);
+                SessionsByRefresh.Remove(refreshToken);
+            }
+        }
+    }
+}
