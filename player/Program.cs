@@ -29,7 +29,7 @@ public static class Program
         for (long frame = 1; !stop && !Host.QuitRequested; frame++)
         {
             Host.Step();
-            if (settle >= 0 && ++settle >= 30 && (UnityWebRequest.InFlight == 0 || settle > 300))
+            if (settle >= 0 && ++settle >= 30 && (UnityWebRequest.InFlight + Host.Posted == 0 || settle > 300))
             {
                 settle = -1;
                 PrintScreen();

@@ -62,6 +62,7 @@ namespace UnityEngine
 
         // Runs an action on the main thread at the start of the next frame.
         public static void Post(Action action) { posted.Enqueue(action); }
+        public static int Posted { get { return posted.Count; } }
 
         // Destroys every object and scene and starts again from an empty scene.
         public static void Reset()
