@@ -11,12 +11,10 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
-public class AsyncImageDownLoadHelper : MonoBehaviour
+public class AsyncImageDownLoadHelper : Singleton<AsyncImageDownLoadHelper>
 {
     // 内存中最多缓存的图片数
     private const int MAX_CACHE_COUNT = 64;
-
-    private static AsyncImageDownLoadHelper _instance;
 
     private readonly Dictionary<string, Texture2D> _textures = new Dictionary<string, Texture2D>();
     private readonly Dictionary<string, Sprite> _sprites = new Dictionary<string, Sprite>();
@@ -30,20 +28,7 @@ public class AsyncImageDownLoadHelper : MonoBehaviour
 
     public static AsyncImageDownLoadHelper GetInstance()
     {
-        if (_instance == null)
-        {
-            _instance = FindObjectOfType<AsyncImageDownLoadHelper>();
-            if (_instance == null)
-            {
-                GameObject go = new GameObject("AsyncImageDownLoadHelper");
-                _instance = go.AddComponent<AsyncImageDownLoadHelper>();
-            }
-            if (_instance.transform.parent == null)
-            {
-                DontDestroyOnLoad(_instance.gameObject);
-            }
-        }
-        return _instance;
+        return Instance;
     }
 
     // loading may be null; done gets (false, null) when the image cannot be had
@@ -233,13 +218,5 @@ public class AsyncImageDownLoadHelper : MonoBehaviour
             return url;
         }
         return "http://" + url.TrimStart('/');
-    }
-
-    private void OnDestroy()
-    {
-        if (ReferenceEquals(_instance, this))
-        {
-            _instance = null;
-        }
     }
 }

@@ -8,12 +8,10 @@ using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class TipManager : MonoBehaviour
+public class TipManager : Singleton<TipManager>
 {
     // 提示显示时间(秒)
     private const float TIP_DURATION = 2f;
-
-    private static TipManager _instance;
 
     private GameObject _toast;
     private Text _toastText;
@@ -23,23 +21,14 @@ public class TipManager : MonoBehaviour
     private Text _loadingText;
     private bool _isLoading;
 
-    public static TipManager Instance()
+    public static new TipManager Instance()
     {
-        if (_instance == null)
-        {
-            _instance = FindObjectOfType<TipManager>();
-            if (_instance == null)
-            {
-                GameObject go = new GameObject("TipManager");
-                _instance = go.AddComponent<TipManager>();
-            }
-            if (_instance.transform.parent == null)
-            {
-                DontDestroyOnLoad(_instance.gameObject);
-            }
-            _instance.BuildView();
-        }
-        return _instance;
+        return Singleton<TipManager>.Instance;
+    }
+
+    private void Awake()
+    {
+        BuildView();
     }
 
     // 显示提示文字, 2秒后自动消失
@@ -93,14 +82,6 @@ public class TipManager : MonoBehaviour
                     _toast.SetActive(false);
                 }
             }
-        }
-    }
-
-    private void OnDestroy()
-    {
-        if (ReferenceEquals(_instance, this))
-        {
-            _instance = null;
         }
     }
 
