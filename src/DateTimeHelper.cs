@@ -22,18 +22,7 @@ public static class DateTimeHelper
 
     public static DateTime GetDate(double ms)
     {
-        if (double.IsNaN(ms) || double.IsInfinity(ms))
-        {
-            return UnixEpoch.ToLocalTime();
-        }
-        try
-        {
-            return UnixEpoch.AddMilliseconds(ms).ToLocalTime();
-        }
-        catch (ArgumentOutOfRangeException)
-        {
-            return UnixEpoch.ToLocalTime();
-        }
+        return UnixEpoch.AddMilliseconds(ms).ToLocalTime();
     }
 
     // 距离某个时间还剩几天(不足一天按一天算, 已过期为0)
