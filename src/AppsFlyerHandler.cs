@@ -2,7 +2,6 @@
  * Install/attribution events (app open, login, XPT binding, payment, the claw-machine play).
  * There is no attribution SDK here: every event is recorded through LogHelper.
  */
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 
@@ -12,17 +11,17 @@ public static class AppsFlyerHandler
 
     public static void OpenApp()
     {
-        TrackEvent("Open_app", null);
+        TrackEvent("Open_app");
     }
 
     public static void QuickStart()
     {
-        TrackEvent("Quick_start", null);
+        TrackEvent("Quick_start");
     }
 
     public static void XptShop()
     {
-        TrackEvent("XPT_shop", null);
+        TrackEvent("XPT_shop");
     }
 
     #endregion
@@ -31,37 +30,37 @@ public static class AppsFlyerHandler
 
     public static void GuestLogin()
     {
-        TrackEvent("Guest_login", null);
+        TrackEvent("Guest_login");
     }
 
     public static void XptCreate()
     {
-        TrackEvent("XPT_create", null);
+        TrackEvent("XPT_create");
     }
 
     public static void XptLogin()
     {
-        TrackEvent("XPT_login", null);
+        TrackEvent("XPT_login");
     }
 
     public static void XptResult(string result)
     {
-        TrackEvent("XPT_result", Params("Result", result));
+        TrackEvent("XPT_result", "Result", result);
     }
 
     public static void BindxptCreate()
     {
-        TrackEvent("BindXPT_create", null);
+        TrackEvent("BindXPT_create");
     }
 
     public static void BindxptLogin()
     {
-        TrackEvent("BindXPT_login", null);
+        TrackEvent("BindXPT_login");
     }
 
     public static void BindXptResult(string result)
     {
-        TrackEvent("BindXPT_result", Params("Result", result));
+        TrackEvent("BindXPT_result", "Result", result);
     }
 
     #endregion
@@ -71,12 +70,12 @@ public static class AppsFlyerHandler
     // 进入储值页的来源场景
     public static void EnterPayment(string source)
     {
-        TrackEvent("Enter_payment", Params("EnterPaymentSource", source));
+        TrackEvent("Enter_payment", "EnterPaymentSource", source);
     }
 
     public static void PurhCase(float revenue)
     {
-        TrackEvent("Purchase", Params("Revenue", revenue.ToString(CultureInfo.InvariantCulture)));
+        TrackEvent("Purchase", "Revenue", revenue.ToString(CultureInfo.InvariantCulture));
     }
 
     #endregion
@@ -85,79 +84,64 @@ public static class AppsFlyerHandler
 
     public static void EnterMachine(string deviceNo)
     {
-        TrackEvent("Enter_device", Params("DeviceNumber", deviceNo));
+        TrackEvent("Enter_device", "DeviceNumber", deviceNo);
     }
 
     public static void InsertCoin(string deviceNo, string inCoinTime)
     {
-        Dictionary<string, string> parameters = Params("DeviceNumber", deviceNo);
-        parameters.Add("InCoinTime", inCoinTime);
-        TrackEvent("Insert_coin", parameters);
+        TrackEvent("Insert_coin", "DeviceNumber", deviceNo, "InCoinTime", inCoinTime);
     }
 
     public static void InsertCoinExpire(string deviceNo)
     {
-        TrackEvent("Insert_coin_expire", Params("DeviceNumber", deviceNo));
+        TrackEvent("Insert_coin_expire", "DeviceNumber", deviceNo);
     }
 
     public static void QueueUp(string deviceNo)
     {
-        TrackEvent("Queue_up", Params("DeviceNumber", deviceNo));
+        TrackEvent("Queue_up", "DeviceNumber", deviceNo);
     }
 
     public static void QueueFull(string deviceNo)
     {
-        TrackEvent("Queue_full", Params("DeviceNumber", deviceNo));
+        TrackEvent("Queue_full", "DeviceNumber", deviceNo);
     }
 
     public static void QueueCancel(string queueOrder)
     {
-        TrackEvent("Queue_cancel", Params("QueueOrder", queueOrder));
+        TrackEvent("Queue_cancel", "QueueOrder", queueOrder);
     }
 
     public static void CatchTime(string downClawTime, string deviceNo)
     {
-        Dictionary<string, string> parameters = Params("DeviceNumber", deviceNo);
-        parameters.Add("DownClawTime", downClawTime);
-        TrackEvent("Catch_time", parameters);
+        TrackEvent("Catch_time", "DeviceNumber", deviceNo, "DownClawTime", downClawTime);
     }
 
     public static void CatchManual(string deviceNo)
     {
-        TrackEvent("Catch_manual", Params("DeviceNumber", deviceNo));
+        TrackEvent("Catch_manual", "DeviceNumber", deviceNo);
     }
 
     public static void CatchResult(string result, string deviceNo)
     {
-        Dictionary<string, string> parameters = Params("DeviceNumber", deviceNo);
-        parameters.Add("Result", result);
-        TrackEvent("Catch_result", parameters);
+        TrackEvent("Catch_result", "DeviceNumber", deviceNo, "Result", result);
     }
 
     public static void SwitchCamera()
     {
-        TrackEvent("Switch_camera", null);
+        TrackEvent("Switch_camera");
     }
 
     #endregion
 
-    private static Dictionary<string, string> Params(string key, string value)
-    {
-        Dictionary<string, string> parameters = new Dictionary<string, string>();
-        parameters.Add(key, value);
-        return parameters;
-    }
-
-    private static void TrackEvent(string eventName, Dictionary<string, string> parameters)
+    // pairs: name, value, name, value, ...
+    private static void TrackEvent(string eventName, params string[] pairs)
     {
         StringBuilder builder = new StringBuilder("[AppsFlyer] event ");
         builder.Append(eventName);
-        if (parameters != null)
+        for (int i = 0; i + 1 < pairs.Length; i += 2)
         {
-            foreach (KeyValuePair<string, string> pair in parameters)
-            {
-                builder.Append(' ').Append(pair.Key).Append('=').Append(pair.Value);
-            }
+            builder.Append(' ').Append(pairs[i]).Append('=').Append(pairs[i + 1]);
         }
         LogHelper.Info(builder.ToString());
     }

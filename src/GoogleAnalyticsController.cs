@@ -24,10 +24,6 @@ public class GoogleAnalyticsController : Singleton<GoogleAnalyticsController>
     private bool _checkQueueTime;
     private bool _checkPlayGameTime;
 
-    private float _startGameDelayTimeCounter;
-    private float _queueTimeCounter;
-    private float _playGameTimeCounter;
-
     #region Timers
 
     // 投币到开始游戏的时间
@@ -38,7 +34,7 @@ public class GoogleAnalyticsController : Singleton<GoogleAnalyticsController>
         {
             if (value && !_checkStartGameDelay)
             {
-                _startGameDelayTimeCounter = 0f;
+                startGameDelayTimeCounter = 0f;
             }
             _checkStartGameDelay = value;
         }
@@ -52,7 +48,7 @@ public class GoogleAnalyticsController : Singleton<GoogleAnalyticsController>
         {
             if (value && !_checkQueueTime)
             {
-                _queueTimeCounter = 0f;
+                queueTimeCounter = 0f;
             }
             _checkQueueTime = value;
         }
@@ -66,42 +62,31 @@ public class GoogleAnalyticsController : Singleton<GoogleAnalyticsController>
         {
             if (value && !_checkPlayGameTime)
             {
-                _playGameTimeCounter = 0f;
+                playGameTimeCounter = 0f;
             }
             _checkPlayGameTime = value;
         }
     }
 
     // seconds
-    public float startGameDelayTimeCounter
-    {
-        get { return _startGameDelayTimeCounter; }
-    }
-
-    public float queueTimeCounter
-    {
-        get { return _queueTimeCounter; }
-    }
-
-    public float playGameTimeCounter
-    {
-        get { return _playGameTimeCounter; }
-    }
+    public float startGameDelayTimeCounter { get; private set; }
+    public float queueTimeCounter { get; private set; }
+    public float playGameTimeCounter { get; private set; }
 
     private void Update()
     {
         float delta = Time.deltaTime;
         if (_checkStartGameDelay)
         {
-            _startGameDelayTimeCounter += delta;
+            startGameDelayTimeCounter += delta;
         }
         if (_checkQueueTime)
         {
-            _queueTimeCounter += delta;
+            queueTimeCounter += delta;
         }
         if (_checkPlayGameTime)
         {
-            _playGameTimeCounter += delta;
+            playGameTimeCounter += delta;
         }
     }
 
