@@ -13,10 +13,10 @@ namespace DG.Tweening
 
     public class Tween
     {
-        internal float duration, elapsed, delay;
+        internal float duration, elapsed;
         internal Action<float> apply;
         internal Action start;
-        internal bool playing = true, killed, started;
+        internal bool started;
         internal TweenCallback onComplete;
 
         internal Tween() { }
@@ -38,22 +38,12 @@ namespace DG.Tweening
                 start?.Invoke();
             }
             elapsed += dt;
-            float t = duration <= 0 ? 1f : Mathf.Clamp01((elapsed - delay) / duration);
-            if (elapsed >= delay) apply?.Invoke(t);
+            float t = duration <= 0 ? 1f : Mathf.Clamp01(elapsed / duration);
+            apply?.Invoke(t);
             if (t < 1f) return false;
             onComplete?.Invoke();
             return true;
         }
-
-        public void Kill(bool complete = false)
-        {
-            if (complete && !killed) apply?.Invoke(1f);
-            killed = true;
-        }
-
-        public void Play() { playing = true; }
-        public void Pause() { playing = false; }
-        public bool IsPlaying() { return playing && !killed; }
     }
 
     public class Tweener : Tween
@@ -68,23 +58,22 @@ namespace DG.Tweening
 
         internal Sequence() { DOTween.Add(this); }
 
-        public Sequence Append(Tween t) { DOTween.Remove(t); items.Add((end, t, null)); end += t.delay + t.duration; return this; }
-        public Sequence Insert(float at, Tween t) { DOTween.Remove(t); items.Add((at, t, null)); end = Math.Max(end, at + t.delay + t.duration); return this; }
+        public Sequence Append(Tween t) { DOTween.Remove(t); items.Add((end, t, null)); end += t.duration; return this; }
+        public Sequence Insert(float at, Tween t) { DOTween.Remove(t); items.Add((at, t, null)); end = Math.Max(end, at + t.duration); return this; }
         public Sequence Join(Tween t) { return Insert(items.Count == 0 ? 0 : items[items.Count - 1].at, t); }
         public Sequence AppendCallback(TweenCallback callback) { items.Add((end, null, callback)); return this; }
-        public Sequence AppendInterval(float interval) { end += interval; return this; }
 
         internal override bool Step(float dt)
         {
             elapsed += dt;
             foreach (var item in items.ToArray())
             {
-                if (elapsed - delay < item.at) continue;
+                if (elapsed < item.at) continue;
                 items.Remove(item);
                 if (item.callback != null) item.callback();
-                else if (!item.tween.Step(elapsed - delay - item.at)) items.Add(item);
+                else if (!item.tween.Step(elapsed - item.at)) items.Add(item);
             }
-            if (items.Count > 0 || elapsed - delay < end) return false;
+            if (items.Count > 0 || elapsed < end) return false;
             onComplete?.Invoke();
             return true;
         }
@@ -112,20 +101,17 @@ namespace DG.Tweening
         {
             foreach (Tween t in tweens.ToArray())
             {
-                if (t.killed || (t.playing && t.Step(Time.deltaTime))) tweens.Remove(t);
+                if (t.Step(Time.deltaTime)) tweens.Remove(t);
             }
         }
 
         public static Sequence Sequence() { return new Sequence(); }
-        public static int KillAll(bool complete = false) { int n = tweens.Count; foreach (Tween t in tweens.ToArray()) t.Kill(complete); return n; }
     }
 
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T SetAutoKill<T>(this T t, bool autoKill) where T : Tween { return t; }
     }
 
     public static class ShortcutExtensions
@@ -141,16 +127,9 @@ namespace DG.Tweening
             return To(duration, () => target.localScale, Vector3.Lerp, endValue, v => target.localScale = v);
         }
 
-        public static Tweener DOScale(this Transform target, float endValue, float duration) { return target.DOScale(Vector3.one * endValue, duration); }
-
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
             return To(duration, () => target.localPosition.x, Mathf.Lerp, endValue, x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z));
-        }
-
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
-        {
-            return To(duration, () => target.localPosition.y, Mathf.Lerp, endValue, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z));
         }
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)

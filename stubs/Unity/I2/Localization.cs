@@ -6,7 +6,6 @@ namespace I2.Loc
     public static class LocalizationManager
     {
         public static string CurrentLanguageCode = "zh-TW";
-        public static string CurrentLanguage = "Chinese (Traditional)";
 
         public static string GetTermTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: the scene and prefab tables that the host fills, one call
-// per frame (Step), the lifecycle messages in Unity's order, coroutines, invokes, deferred
+// per frame (Step), the lifecycle messages in Unity's order, coroutines, deferred
 // destroys, serialized-field placeholders and the screen dump (the renderer's stand-in).
 using System;
 using System.Collections;
@@ -34,10 +34,8 @@ namespace UnityEngine
         internal static readonly List<SceneData> loaded = new List<SceneData>();
         internal static SceneData activeScene;
         internal static bool buildingTemplate;
-        static int mainThread = Environment.CurrentManagedThreadId;
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<Action> sceneOps = new List<Action>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
@@ -46,19 +44,11 @@ namespace UnityEngine
         static int deferDepth;
         static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
 
-        class InvokeEntry
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float time, rate;
-        }
-
         static Host()
         {
             Reset();
         }
 
-        public static bool IsMainThread { get { return Environment.CurrentManagedThreadId == mainThread; } }
 
         // Runs an action on the main thread at the start of the next frame.
         public static void Post(Action action) { posted.Enqueue(action); }
@@ -67,13 +57,11 @@ namespace UnityEngine
         // Destroys every object and scene and starts again from an empty scene.
         public static void Reset()
         {
-            mainThread = Environment.CurrentManagedThreadId;
             foreach (SceneData s in loaded.ToArray()) UnloadNow(s);
             UnloadNow(dontDestroyScene);
             loaded.Clear();
             behaviours.Clear();
             coroutines.Clear();
-            invokes.Clear();
             sceneOps.Clear();
             destroyQueue.Clear();
             pendingAwake.Clear();
@@ -110,7 +98,6 @@ namespace UnityEngine
             Broadcast("FixedUpdate");
             Broadcast("Update");
             RunCoroutines(false);
-            RunInvokes();
             Safe(() => FrameUpdate?.Invoke());
             Broadcast("LateUpdate");
             RunCoroutines(true);
@@ -239,10 +226,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && go.GetComponent(t) == null) AddComponent(go, t, fill);
-                }
+                if (go.GetComponent(req.m_Type0) == null) AddComponent(go, req.m_Type0, fill);
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c._gameObject = go;
@@ -338,7 +322,7 @@ namespace UnityEngine
                 else if (!now && mb.awoken && mb.enabled && IsActiveUnder(mb.gameObject, go))
                 {
                     CallMethod(mb, "OnDisable", null);
-                    StopCoroutines(mb, null);
+                    StopCoroutines(mb);
                 }
             }
         }
@@ -457,8 +441,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 behaviours.Remove(mb);
-                StopCoroutines(mb, null);
-                CancelInvoke(mb, null);
+                StopCoroutines(mb);
             }
         }
 
@@ -550,7 +533,7 @@ namespace UnityEngine
 
         #endregion
 
-        #region coroutines and invokes
+        #region coroutines
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -560,18 +543,18 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.owner == (object)owner && (which == null || which == co || which == co.root))
+                if (co.owner == (object)owner)
                 {
                     co.done = true;
                     coroutines.Remove(co);
@@ -597,8 +580,6 @@ namespace UnityEngine
             switch (w)
             {
                 case WaitForSeconds s: return Time.time >= co.since + s.seconds;
-                case WaitForSecondsRealtime r: return Time.realtimeSinceStartup >= co.sinceReal + r.waitTime;
-                case CustomYieldInstruction c: return !c.keepWaiting;
                 case AsyncOperation a: return a.isDone;
                 case Coroutine c: return c.done;
                 default: return true;
@@ -635,35 +616,9 @@ namespace UnityEngine
                 co.waiting = top.Current;
                 co.frame = Time.frameCount;
                 co.since = Time.time;
-                co.sinceReal = Time.realtimeSinceStartup;
                 return;
             }
             co.done = true;
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
-        {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay, rate = rate });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == (object)owner && i.method == method);
-        }
-
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry i in invokes.ToArray())
-            {
-                if (Time.time < i.time || !i.owner.isActiveAndEnabled) continue;
-                if (i.rate > 0) i.time += i.rate; else invokes.Remove(i);
-                CallMethod(i.owner, i.method, null);
-            }
         }
 
         #endregion

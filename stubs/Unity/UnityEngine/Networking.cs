@@ -14,7 +14,6 @@ namespace UnityEngine.Networking
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         static int inFlight;
 
@@ -22,14 +21,10 @@ namespace UnityEngine.Networking
         public static int InFlight { get { return inFlight; } }
 
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-        Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
         public string url;
         public string method = kHttpVerbGET;
         public UploadHandler uploadHandler;
         public DownloadHandler downloadHandler;
-        public int timeout;
-        public bool disposeUploadHandlerOnDispose = true;
-        public bool disposeDownloadHandlerOnDispose = true;
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isDone { get; private set; }
@@ -51,15 +46,8 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string url) { return new UnityWebRequest(url, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
 
-        public static UnityWebRequest Post(string url, string postData)
-        {
-            var upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(url, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
         public void SetRequestHeader(string name, string value) { headers[name] = value; }
-        public string GetResponseHeader(string name) { return responseHeaders.TryGetValue(name.ToLowerInvariant(), out string v) ? v : null; }
 
         // The address actually asked: the game's URL, moved to UNITY_SERVER when it is set.
         public static string Redirect(string url)
@@ -96,28 +84,23 @@ namespace UnityEngine.Networking
             {
                 long code = 0;
                 byte[] body = null;
-                string failure = null;
-                var received = new Dictionary<string, string>();
+                bool failed = false;
                 try
                 {
-                    using (var cancel = new System.Threading.CancellationTokenSource(timeout > 0 ? timeout * 1000 : 15000))
-                    using (HttpResponseMessage response = await client.SendAsync(message, cancel.Token))
+                    using (HttpResponseMessage response = await client.SendAsync(message))
                     {
                         code = (long)response.StatusCode;
                         body = await response.Content.ReadAsByteArrayAsync();
-                        foreach (var h in response.Headers) received[h.Key.ToLowerInvariant()] = string.Join(",", h.Value);
-                        foreach (var h in response.Content.Headers) received[h.Key.ToLowerInvariant()] = string.Join(",", h.Value);
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    failure = e.Message;
+                    failed = true;
                 }
                 Host.Post(() =>
                 {
                     responseCode = code;
-                    responseHeaders = received;
-                    if (failure != null)
+                    if (failed)
                     {
                         error = "Cannot connect to destination host";
                         result = Result.ConnectionError;
@@ -136,7 +119,6 @@ namespace UnityEngine.Networking
             return op;
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 

@@ -17,9 +17,6 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded { get { return data != null && data.isLoaded; } }
         public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
         public int handle { get { return data == null ? 0 : data.GetHashCode(); } }
-        public int rootCount { get { return data == null ? 0 : data.roots.Count; } }
-        public bool IsValid() { return data != null; }
-        public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
         public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object o) { return o is Scene s && s.data == data; }
@@ -29,21 +26,14 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { return Host.loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return Host.Scenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(Host.activeScene); }
-        public static Scene GetSceneAt(int index) { return new Scene(Host.loaded[index]); }
         public static Scene GetSceneByName(string name) { return new Scene(Host.loaded.FirstOrDefault(s => s.name == name)); }
 
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded) return false;
-            Scene before = GetActiveScene();
             Host.activeScene = scene.data;
-            activeSceneChanged?.Invoke(before, scene);
             return true;
         }
 
@@ -77,12 +67,10 @@ namespace UnityEngine.SceneManagement
             {
                 Host.UnloadNow(scene.data);
                 op.isDone = true;
-                sceneUnloaded?.Invoke(scene);
             });
             return op;
         }
 
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) { Host.MoveToScene(go, scene.data); }
 
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) { sceneLoaded?.Invoke(scene, mode); }
     }
