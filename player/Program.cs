@@ -1,6 +1,7 @@
 // Runs the game: LaunchScene first, frames paced to real time until Application.Quit or Ctrl+C.
 // The screen is printed a moment after each scene loads (once its requests have answered) and
-// whenever Enter is pressed; a line naming a button presses it, "name=text" types into an input.
+// whenever Enter is pressed; a line naming a button or toggle (or its label) presses it,
+// "name=text" types into an input, "drag name dx dy" drags a list, "link url" opens a deep link.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -54,12 +55,36 @@ public static class Program
             PrintScreen();
             return;
         }
+        string[] words = line.Split(' ');
+        if (words[0] == "link" && words.Length == 2)
+        {
+            AndroidLinkProvider.Open(words[1]);
+            return;
+        }
+        if (words[0] == "drag" && words.Length == 4 && GameObject.Find(words[1]) != null)
+        {
+            Host.Drag(GameObject.Find(words[1]), new Vector2(float.Parse(words[2]), float.Parse(words[3])));
+            return;
+        }
         int eq = line.IndexOf('=');
         string name = eq < 0 ? line : line.Substring(0, eq);
-        GameObject go = GameObject.Find(name);
-        if (go != null && eq >= 0 && go.GetComponent<InputField>() != null) go.GetComponent<InputField>().text = line.Substring(eq + 1);
+        GameObject go = GameObject.Find(name) ?? Labelled(name);
+        if (go != null && eq >= 0 && go.GetComponent<InputField>() != null) go.GetComponent<InputField>().Type(line.Substring(eq + 1));
         else if (go != null && go.GetComponent<Toggle>() != null) go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
         else if (go != null && go.GetComponent<Button>() != null) go.GetComponent<Button>().Press();
-        else Console.WriteLine("no active button or input named " + name);
+        else Console.WriteLine("no active button, toggle or input named or labelled " + name);
+    }
+
+    // The button, toggle or input that shows this text.
+    static GameObject Labelled(string label)
+    {
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text == label))
+        {
+            for (Transform t = text.transform; t != null; t = t.parent)
+            {
+                if (t.GetComponent<Selectable>() != null) return t.gameObject;
+            }
+        }
+        return null;
     }
 }

@@ -1,6 +1,7 @@
 // The host's scene and prefab tables: what the scene files and prefabs would hold that the code
 // needs beyond the engine's placeholders (object names, buttons' wiring, animator events).
 using System;
+using SuperScrollView;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,24 +15,170 @@ public static class Tables
         {
             new GameObject("Main Camera").AddComponent<Camera>();
             new GameObject("Canvas").AddComponent<LaunchViewController>();
+            new GameObject("DeepLinkView").AddComponent<DeepLinkView>();
+        };
+        Host.Scenes["HomeScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var home = new GameObject("Canvas").AddComponent<HomeViewController>();
+            BannerViewController banner = home.bannerViewController;
+            List(banner.mLoopListView, ListItemArrangeType.LeftToRight, 1080, 400).mItemSnapEnable = true;
+            banner.dots = Resources.Load<GameObject>("BannerDot");
+            foreach (CategoryViewController category in new[] { home.categoryViewController, home.categoryHeadViewController })
+            {
+                category.categoryItemGO = Resources.Load<GameObject>("CategoryItem");
+                Button filter = Child<Button>(category.gameObject, "ButtonFilter");
+                filter.onClick.AddListener(category.OnButtonClick);
+            }
+            List(home.productViewController.mLoopListView, ListItemArrangeType.TopToBottom, 1080, 1200);
+            home.buttonStore.name = "ButtonShop";
+            home.buttonStore.onClick.AddListener(() => home.OnButtonClick(home.buttonStore));
+            TabBar(home.gameObject, home.OnButtonClick, "ButtonHome", "ButtonBag", "ButtonBookmark", "ButtonIAP", "ButtonMail", "ButtonSetting");
+            home.imageUnread.transform.SetParent(home.transform.Find("TabBar/ButtonMail"), false);
+        };
+        Host.Scenes["BookmarkScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var view = new GameObject("Canvas").AddComponent<BookmarkViewController>();
+            BookmarkProductViewController products = view.bookmarkProductViewController;
+            UserBookmarkedProductViewController pages = products.userBookmarkedProductViewController;
+            products.transform.SetParent(view.bookmarkProductScrollView.transform, false);
+            pages.transform.SetParent(view.userBookmarkedScrollView.transform, false);
+            List(products.mLoopListView, ListItemArrangeType.TopToBottom, 1080, 1000);
+            List(pages.mLoopListView, ListItemArrangeType.LeftToRight, 1080, 240).mItemSnapEnable = true;
+            pages.buttonEdit.gameObject.AddComponent<Image>();
+            Child<Text>(pages.buttonEdit.gameObject, "Text").text = "Edit";
+            pages.buttonEdit.onClick.AddListener(pages.EnableDelete);
+            pages.next.AddComponent<Button>().onClick.AddListener(pages.NextPage);
+            pages.previous.AddComponent<Button>().onClick.AddListener(pages.PreviousPage);
+            TabBar(view.gameObject, view.OnButtonClick, "ButtonBack", "ButtonHome", "ButtonBag", "ButtonBookmark", "ButtonIAP", "ButtonSetting");
+        };
+        Host.Scenes["RecordScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var view = new GameObject("Canvas").AddComponent<RecordViewController>();
+            List(view.mLoopListView, ListItemArrangeType.TopToBottom, 1080, 1400);
+            UnityEngine.Object.Destroy(view.itemPrefab.gameObject);
+            view.itemPrefab = Resources.Load<GameObject>("NewRecordItem").GetComponent<LoopListViewItem2>();
+            view.backBtn.name = "ButtonBack";
         };
         Host.Scenes["LoadingScene"] = () =>
         {
             new GameObject("Canvas").AddComponent<LoadingViewController>().transitionAnimator.gameObject.SetActive(false);
         };
 
-        Popup<ConfirmPopupView>("ConfirmPopupView", Close("ButtonConfirm"));
-        Popup<XPointErrorPopupView>("XPointErrorPopupView", Close("ButtonConfirm"));
-        Popup<YesNoPopupView>("YesNoPopupView", Close("ButtonYes"), Close("ButtonNo"));
-        Popup<LoginPopupView>("LoginPopupView", "ButtonRegister", "ButtonXpoint", "ButtonGuest", "ButtonRules", "ButtonPolicy");
+        Popup<ConfirmPopupView>("ConfirmPopupView", null, Close("ButtonConfirm"));
+        Popup<XPointErrorPopupView>("XPointErrorPopupView", null, Close("ButtonConfirm"));
+        Popup<YesNoPopupView>("YesNoPopupView", null, Close("ButtonYes"), Close("ButtonNo"));
+        Popup<LoginPopupView>("LoginPopupView", null, "ButtonRegister", "ButtonXpoint", "ButtonGuest", "ButtonRules", "ButtonPolicy");
+        Popup<PopupView>("TutorialPopupView", null, Close("ButtonYes"), Close("ButtonNo"));
+        Popup<GroupPopupView>("GroupPopupView", view =>
+        {
+            view.groupCategoryItemGO = Resources.Load<GameObject>("GroupCategoryItem");
+            view.groupPriceItemGO = Resources.Load<GameObject>("GroupPriceFliterItem");
+        }, Close("ButtonConfirm"), "ButtonReset");
+
+        Host.Assets["Musics/bgm_01"] = new AudioClip { name = "bgm_01" };
+        Prefab<AudioSource>("Prefabs/AudioSource", null);
+        Prefab<Image>("BannerDot", null);
+        Prefab<BannerItem>("BannerItem", item =>
+        {
+            Size(item, 1080, 400);
+            item.gameObject.AddComponent<Button>().onClick.AddListener(item.BannerClick);
+        });
+        Prefab<CategoryItem>("CategoryItem", null);
+        Prefab<GroupCategoryItem>("GroupCategoryItem", item => item.categoryToggleGO = Resources.Load<GameObject>("CategoryToggle"));
+        Prefab<CategoryToggle>("CategoryToggle", item =>
+        {
+            item.textTitle.transform.SetParent(item.toggle.transform, false);
+            item.toggle.onValueChanged.AddListener(item.OnToggleClick);
+        });
+        Prefab<GroupPriceFliterItem>("GroupPriceFliterItem", item =>
+        {
+            item.inputMinPrice.onEndEdit.AddListener(item.OnMinPriceEndEdit);
+            item.inputMaxPrice.onEndEdit.AddListener(item.OnMaxPriceEndEdit);
+        });
+        Prefab<RefreshAndLoadMoreItem>("ReFreshAndLoadMoreItem", item => item.mText.transform.SetParent(item.mRoot.transform, false));
+        Prefab<ProductListItem>("ProductItem", row =>
+        {
+            Size(row, 1080, 520);
+            for (int i = 0; i < 2; i++)
+            {
+                ProductItemDetail card = Child<ProductItemDetail>(row.gameObject, "Product" + i);
+                card.rawImageGO.AddComponent<RawImage>();
+                card.listDiscountGameObject.Add(card.textDiscountPrice.gameObject);
+                card.gameObject.AddComponent<Button>().onClick.AddListener(card.OnProductClick);
+                row.mItemList.Add(card);
+            }
+        });
+        Prefab<UserBookmarkedProductListItem>("UserBookmarkedProductItem", row =>
+        {
+            Size(row, 1080, 240);
+            for (int i = 0; i < 4; i++)
+            {
+                UserBookmarkedProductItemDetail thumb = Child<UserBookmarkedProductItemDetail>(row.gameObject, "Bookmark" + i);
+                thumb.rawImageGO.AddComponent<RawImage>();
+                thumb.gameObject.AddComponent<Button>().onClick.AddListener(thumb.OnProductClick);
+                thumb.buttonDelete.AddComponent<Button>().onClick.AddListener(thumb.RemoveBookmark);
+                thumb.outline.SetActive(false);
+                row.mItemList.Add(thumb);
+            }
+        });
+        Prefab<NewRecordItem>("NewRecordItem", item =>
+        {
+            Size(item, 1080, 200);
+            item.productImage.AddComponent<RawImage>();
+        });
+    }
+
+    // A prefab whose root carries T, set up further by setup.
+    static void Prefab<T>(string name, Action<T> setup) where T : Component
+    {
+        Host.Prefabs[name] = () =>
+        {
+            T root = new GameObject(name).AddComponent<T>();
+            setup?.Invoke(root);
+            return root.gameObject;
+        };
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    static void Size(Component c, float width, float height)
+    {
+        ((RectTransform)c.transform).sizeDelta = new Vector2(width, height);
+    }
+
+    static LoopListView2 List(LoopListView2 list, ListItemArrangeType arrange, float width, float height)
+    {
+        list.mArrangeType = arrange;
+        Size(list, width, height);
+        return list;
+    }
+
+    // The bottom bar: each button reports itself to the view.
+    static void TabBar(GameObject view, Action<Button> onClick, params string[] names)
+    {
+        var bar = new GameObject("TabBar");
+        bar.transform.SetParent(view.transform, false);
+        foreach (string name in names)
+        {
+            Button button = Child<Button>(bar, name);
+            button.onClick.AddListener(() => onClick(button));
+        }
     }
 
     // A button name marked to close its popup (OnButtonClickWithClose) rather than only report.
     static string Close(string name) { return "!" + name; }
 
     // A popup prefab: Canvas, CanvasGroup and an Animator whose "Close" animation ends in Close();
-    // the dim background closes the popup; each named button reports to the view.
-    static void Popup<T>(string name, params string[] buttons) where T : PopupView
+    // the dim background closes the popup; each named button reports to the view; setup does the rest.
+    static void Popup<T>(string name, Action<T> setup, params string[] buttons) where T : PopupView
     {
         Host.Prefabs[PopupPath + name] = () =>
         {
@@ -48,6 +195,7 @@ public static class Tables
                 button.transform.SetParent(go.transform, false);
                 Wire(view, button, b.StartsWith("!"));
             }
+            setup?.Invoke(view);
             return go;
         };
     }

@@ -29,8 +29,7 @@ public class BannerViewController : MonoBehaviour
     }
     private void Start()
     {
-        listBanner = BannerManager.GetValidBanner();
-        mPageCount = listBanner.Count;
+        BannerManager.GetBannerListData(OnBannerLoadComplete);
     }
 
     void Update()

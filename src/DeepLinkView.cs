@@ -32,7 +32,7 @@ public class DeepLinkView : MonoBehaviour
 
 	private static void SavePartnerId(string partnerUrl)
 	{
-		string text = StringHelper.SubToEndString(partnerUrl, "partnerId=", withStartStr: false, toLower: false);
+		string text = StringHelper.SubToEndString(partnerUrl, "partnerId=", isContains: false, isIgnoreCase: false);
 		ProductManager.partnerId = text;
 		if (!UserManager.hasLogin)
 		{

@@ -61,7 +61,7 @@ public class GroupPopupView : PopupView
 		}
 		else if (button.name == "DimBg")
 		{
-			ProductManager.GetUserSearchHabitData(reSet: false);
+			ProductManager.GetUserSearchHabitData(broadcast: false);
 		}
 		base.OnButtonClickWithClose(button);
 	}

@@ -29,11 +29,6 @@ public class HomeViewController : BaseViewController
     {
         base.Start();
         Input.multiTouchEnabled = false;
-        if (ProductManager.CheckFirstOpenApp())
-        {
-
-        }
-
         webView = new GameObject("UiWebView").AddComponent<UiWebView>();
         webView.webViewDidClosedCallback += WebView_WebViewDidClosedCallback;
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's HTTP backend: member login, token refresh and user info.
+// Stand-in for the game's HTTP backend: member login, token refresh, user info, unread mail count and partner binding.
 public static class MemberEndpoints
 {
     public static void Map(WebApplication app)
@@ -50,5 +50,21 @@ public static class MemberEndpoints
             binded_partner_id = user.BindedPartnerId,
             addresses = user.Addresses.Select(a => a.ToJson()).ToList(),
         })));
+
+        app.MapGet("/public/v1/getUnreadMailCount", (HttpContext context) => Reply.WithUser(context, user => Reply.Ok(new { num_unread = user.UnreadMails })));
+
+        app.MapPost("/public/v1/bindPartner", async (HttpContext context) =>
+        {
+            string partnerId = (await Reply.Body(context.Request)).GetValueOrDefault("partner-id");
+            return Reply.WithUser(context, user =>
+            {
+                if (string.IsNullOrEmpty(partnerId))
+                {
+                    return Reply.Error(400, 10002, "partner-id is missing");
+                }
+                user.BindedPartnerId = partnerId;
+                return Reply.Ok(new { errCode = 0 });
+            });
+        });
     }
 }

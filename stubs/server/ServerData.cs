@@ -10,6 +10,48 @@ public class ServerUser
     public int LatestSlotId;
     public string BindedPartnerId = "";
     public List<ServerAddress> Addresses = new List<ServerAddress>();
+    public int UnreadMails;
+    public List<ServerRecord> Records = new List<ServerRecord>();
+}
+
+// A machine and the prize in it.
+public class ServerProduct
+{
+    public long Id;
+    public string ProductNo = "";
+    public string Name = "";
+    public int Price;
+    public int Recover;
+    public int Discount = -1;
+    public string Status = "STANDBY";
+    public List<string> Categories = new List<string>();
+
+    public object ToJson()
+    {
+        return new
+        {
+            id = Id, productNo = ProductNo, name = Name, price = Price, recover = Recover, discount = Discount, status = Status,
+            createTime = 1544003819233, updateTime = 1544003819233, deviceNo = "device-" + Id, deviceId = Id.ToString(),
+            thumbnail = "/upload/save/" + ProductNo + ".png", detailPicture = "/upload/save/" + ProductNo + "-detail.png",
+        };
+    }
+}
+
+public class ServerCategoryGroup
+{
+    public long Id;
+    public string Name = "";
+    public Dictionary<string, string> Categories = new Dictionary<string, string>();   // id -> name
+}
+
+// One game the user played.
+public class ServerRecord
+{
+    public long Id;
+    public string ShopName = "";
+    public long StartTime;
+    public bool Won;
+    public string Thumbnail = "";
 }
 
 public class ServerAddress
@@ -72,6 +114,10 @@ public static class ServerData
     public static string BannerDomain;
     public static List<ServerBanner> Banners;
 
+    // machines, their category groups
+    public static List<ServerProduct> Products;
+    public static List<ServerCategoryGroup> Groups;
+
     // members and their logins
     public static int TokenSeconds;
     public static int NextUserId;
@@ -111,6 +157,26 @@ public static class ServerData
                 new ServerBanner { StartTime = start, EndTime = end, TapEventType = 0, TapContent = "", ImgPath = "banner_03.png", Order = 3 },
             };
 
+            Groups = new List<ServerCategoryGroup>
+            {
+                new ServerCategoryGroup { Id = 1, Name = "Type", Categories = { ["plush"] = "Plush", ["figure"] = "Figures", ["gadget"] = "Gadgets" } },
+                new ServerCategoryGroup { Id = 2, Name = "Theme", Categories = { ["animal"] = "Animals", ["space"] = "Space" } },
+                new ServerCategoryGroup { Id = 3, Name = "Partners", Categories = { ["P100"] = "Harbour Toys" } },
+            };
+            string[] types = { "plush", "figure", "gadget" };
+            string[] themes = { "animal", "space" };
+            string[] states = { "STANDBY", "PLAYING", "STANDBY", "ABNORMAL" };
+            Products = new List<ServerProduct>();
+            for (int i = 1; i <= 24; i++)
+            {
+                Products.Add(new ServerProduct
+                {
+                    Id = 900000 + i, ProductNo = "PZ" + (100 + i), Name = char.ToUpper(types[i % 3][0]) + types[i % 3].Substring(1) + " " + themes[i % 2] + " #" + i,
+                    Price = 50 + 10 * i, Recover = 500 + 100 * i, Discount = i % 5 == 0 ? 40 + 10 * i : -1, Status = states[i % 4],
+                    Categories = i % 6 == 0 ? new List<string> { types[i % 3], themes[i % 2], "P100" } : new List<string> { types[i % 3], themes[i % 2] },
+                });
+            }
+
             TokenSeconds = 86400;
             NextUserId = 10001;
             Users = new Dictionary<string, ServerUser>();
@@ -136,6 +202,11 @@ public static class ServerData
                 }
             }
             ServerUser created = new ServerUser { UserId = (NextUserId++).ToString(), AccRef = accRef, PartnerId = partnerId ?? "" };
+            for (int i = 0; i < 12; i++)
+            {
+                ServerProduct product = Products[i % Products.Count];
+                created.Records.Add(new ServerRecord { Id = i + 1, ShopName = product.Name, StartTime = Ms(SeedTime.AddHours(-i)), Won = i % 3 == 0, Thumbnail = "/upload/save/" + product.ProductNo + ".png" });
+            }
             Users[created.UserId] = created;
             return created;
         }

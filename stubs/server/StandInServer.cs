@@ -17,6 +17,7 @@ public static class StandInServer
         WebApplication app = builder.Build();
         InfoEndpoints.Map(app);
         MemberEndpoints.Map(app);
+        ProductEndpoints.Map(app);
         app.StartAsync().Wait();
         Console.WriteLine("stand-in server listening on " + Address(app));
         return app;

@@ -56,7 +56,7 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
-    public class AudioSource : Behaviour
+    public class AudioSource : Behaviour, IDescribed
     {
         public AudioClip clip;
         public bool loop;
@@ -64,7 +64,11 @@ namespace UnityEngine
 
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
+        string IDescribed.Describe() { return isPlaying ? "[playing " + clip.name + "]" : "[silent]"; }
     }
+
+    public class Collider2D : Behaviour { }
+    public class BoxCollider2D : Collider2D { }
 
     public class Camera : Behaviour
     {

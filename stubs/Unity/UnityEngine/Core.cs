@@ -122,8 +122,15 @@ namespace UnityEngine
         }
 
 
+        // A name with '/' is a path: its first part found by name, the rest below it.
         public static GameObject Find(string name)
         {
+            int slash = name.IndexOf('/');
+            if (slash > 0)
+            {
+                Transform below = Find(name.Substring(0, slash))?.transform.Find(name.Substring(slash + 1));
+                return below != null && below.gameObject.activeInHierarchy ? below.gameObject : null;
+            }
             foreach (GameObject root in Host.Roots())
             {
                 if (!root.activeInHierarchy) continue;

@@ -18,12 +18,14 @@ namespace UnityEngine
         string Describe();
     }
 
-    public static class Host
+    public static partial class Host
     {
         // Scene name -> builder of the scene's root objects (build order = build index).
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         // Resources path or list-item prefab name -> builder of the prefab's root object.
         public static readonly Dictionary<string, Func<GameObject>> Prefabs = new Dictionary<string, Func<GameObject>>();
+        // Resources path -> an asset that is not a prefab (audio clips, sprites).
+        public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
         // Errors and exceptions logged while running, for the host and the tests to read.
         public static readonly List<string> Errors = new List<string>();
         public static bool QuitRequested;
@@ -41,7 +43,7 @@ namespace UnityEngine
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-        static int deferDepth;
+        static int deferDepth, prefabDepth;
         static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
 
         static Host()
@@ -280,6 +282,8 @@ namespace UnityEngine
                     if (found != null) return found;
                 }
             }
+            // In a prefab, a reference to one of the game's own components outside it stays empty.
+            if ((buildingTemplate || prefabDepth > 0) && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != typeof(Host).Assembly) return null;
             GameObject child = Child(owner, name);
             return typeof(Transform).IsAssignableFrom(type) ? child.transform : child.GetComponent(type) ?? child.AddComponent(type);
         }
@@ -477,7 +481,15 @@ namespace UnityEngine
             {
                 if (g.builder != null)
                 {
-                    result = g.builder();
+                    prefabDepth++;
+                    try
+                    {
+                        result = g.builder();
+                    }
+                    finally
+                    {
+                        prefabDepth--;
+                    }
                 }
                 else
                 {

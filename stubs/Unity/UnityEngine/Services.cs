@@ -151,6 +151,13 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
+    // No finger rests on the screen between the host's taps and drags.
+    public static class Input
+    {
+        public static bool multiTouchEnabled = true;
+        public static int touchCount { get { return 0; } }
+    }
+
     public static class ScreenCapture
     {
         public static Texture2D CaptureScreenshotAsTexture() { return new Texture2D(Screen.width, Screen.height) { name = "Screenshot" }; }
@@ -158,13 +165,13 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static Object Load(string path) { return Host.Template(path); }
+        public static Object Load(string path) { return Host.Assets.TryGetValue(path, out Object asset) ? asset : Host.Template(path); }
         public static Object Load(string path, Type systemTypeInstance) { return Load(path); }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            return Host.Prefabs.Keys.Where(k => k.StartsWith(path + "/")).Select(k => Load(k)).OfType<T>().ToArray();
+            return Host.Prefabs.Keys.Concat(Host.Assets.Keys).Where(k => k.StartsWith(path + "/")).Select(k => Load(k)).OfType<T>().ToArray();
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }

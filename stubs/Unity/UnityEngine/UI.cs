@@ -1,8 +1,11 @@
-// Stand-in for UnityEngine.Events and UnityEngine.UI: the UI components hold state and describe
-// themselves on the screen dump; UnityEvent invokes its listeners.
+// Stand-in for UnityEngine.Events, UnityEngine.EventSystems and UnityEngine.UI: the UI components
+// hold state and describe themselves on the screen dump; UnityEvent invokes its listeners; the
+// pointer and drag handlers receive what the host's finger does (Button.Press, Host.Drag).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
@@ -33,9 +36,47 @@ namespace UnityEngine.Events
     }
 }
 
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+        public Vector2 position;
+        public Vector2 delta;
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Start() { }
+    }
+}
+
+namespace UnityEngine
+{
+    public static partial class Host
+    {
+        // What a finger's drag does on an object: begin, one move by delta, end, on its drag handlers.
+        public static void Drag(GameObject target, Vector2 delta)
+        {
+            var e = new PointerEventData { delta = delta };
+            foreach (IBeginDragHandler h in target.components.OfType<IBeginDragHandler>().ToArray()) h.OnBeginDrag(e);
+            foreach (IDragHandler h in target.components.OfType<IDragHandler>().ToArray()) h.OnDrag(e);
+            foreach (IEndDragHandler h in target.components.OfType<IEndDragHandler>().ToArray()) h.OnEndDrag(e);
+        }
+    }
+}
+
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour
+    public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
         public Material material;
@@ -67,9 +108,20 @@ namespace UnityEngine.UI
         string IDescribed.Describe() { return texture == null ? "[raw image]" : "[raw image " + texture.width + "x" + texture.height + "]"; }
     }
 
-    public class Selectable : Behaviour
+    public struct ColorBlock
+    {
+        public Color normalColor, pressedColor;
+    }
+
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
         public bool interactable = true;
+        public ColorBlock colors = new ColorBlock { normalColor = Color.white, pressedColor = new Color(0.78f, 0.78f, 0.78f) };
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IDescribed
@@ -78,10 +130,14 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
         string IDescribed.Describe() { return interactable ? "[button]" : "[button off]"; }
 
-        // What a tap does: the click event runs when the button can be pressed.
+        // What a tap does: pointer down and up, then the click event, when the button can be pressed.
         public void Press()
         {
-            if (interactable && enabled && gameObject.activeInHierarchy) onClick.Invoke();
+            if (!interactable || !enabled || !gameObject.activeInHierarchy) return;
+            var e = new PointerEventData();
+            OnPointerDown(e);
+            OnPointerUp(e);
+            onClick.Invoke();
         }
     }
 
@@ -107,7 +163,16 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, IDescribed
     {
+        public class SubmitEvent : UnityEvent<string> { }
         public string text = "";
+        public SubmitEvent onEndEdit = new SubmitEvent();
+
+        // What typing does: the text, then the end of the edit.
+        public void Type(string value)
+        {
+            text = value;
+            onEndEdit.Invoke(value);
+        }
         string IDescribed.Describe() { return "[input \"" + text + "\"]"; }
     }
 
