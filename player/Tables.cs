@@ -128,6 +128,7 @@ public static class Tables
         {
             Size(item, 1080, 200);
             item.productImage.AddComponent<RawImage>();
+            item.gameObject.AddComponent<LoopListViewItem2>();
         });
     }
 
@@ -136,7 +137,7 @@ public static class Tables
     {
         Host.Prefabs[name] = () =>
         {
-            T root = new GameObject(name).AddComponent<T>();
+            T root = new GameObject(name.Substring(name.LastIndexOf('/') + 1)).AddComponent<T>();
             setup?.Invoke(root);
             return root.gameObject;
         };

@@ -328,6 +328,10 @@ public class ProductManager {
             if (data != null) {
                 foreach (var item in data.groupings) {
                     GetGrouping().Add(item);
+                    if (item.id == 999) {
+                        minPrice = item.minPrice;
+                        maxPrice = item.maxPrice;
+                    }
                 }
             }
         }

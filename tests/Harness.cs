@@ -4,7 +4,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using SuperScrollView;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -26,7 +28,7 @@ public abstract class Harness : IDisposable
             address = StandInServer.Address(server);
             Tables.Register();
             // The scenes of later screens only need to be there to be loaded.
-            foreach (string name in new[] { "HomeScene" })
+            foreach (string name in new[] { "BackpackScene", "RechargeScene", "MailScene", "UserInfoScene", "SettingScene" })
             {
                 if (!Host.Scenes.ContainsKey(name)) Host.Scenes[name] = () => new GameObject(name);
             }
@@ -38,6 +40,49 @@ public abstract class Harness : IDisposable
         Application.OpenedUrls.Clear();
         UserManager.Logout(() => { });
         HttpHelper.access_token = string.Empty;
+        FreshStatics();
+    }
+
+    // The game's static state as a new process has it.
+    protected static void FreshStatics()
+    {
+        ProductManager.needRefreshGroupingList = false;
+        ProductManager.partnerId = string.Empty;
+        ProductManager.GetGrouping().Clear();
+        ProductManager.minPrice = 0;
+        ProductManager.maxPrice = 9999;
+        ProductManager.defaultOffsetY = 0;
+        BookmarkManager.GetBookmarkProduct().Clear();
+        BookmarkManager.GetBookmarkThumbnails().Clear();
+        typeof(AudioManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(BannerManager).GetField("loading", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(ProductManager).GetField("isGetGroupList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+    }
+
+    // A session saved on this device by an earlier run, which the launch restores.
+    protected static ServerUser SignedIn()
+    {
+        ServerUser user = ServerData.FindOrCreateUser("device-1", "");
+        var cache = new UserCache { userId = user.UserId, refreshToken = ServerData.IssueTokens(user.UserId).RefreshToken, timestamp = DateTimeHelper.TimeStamp() };
+        CacheHelper.Save("UserTokenDetail", JsonHelper.GetJson(cache));
+        return user;
+    }
+
+    // Launches the game and waits for Home's first page of machines.
+    protected void Home()
+    {
+        SceneManager.LoadScene("LaunchScene");
+        RunUntil(() => ActiveScene == "HomeScene" && UnityEngine.Object.FindObjectsOfType<ProductItemDetail>().Length > 0);
+    }
+
+    protected static T[] All<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>();
+    }
+
+    protected static string[] Texts<T>(Func<T, Text> text) where T : Component
+    {
+        return All<T>().Select(c => text(c).text).ToArray();
     }
 
     public void Dispose()

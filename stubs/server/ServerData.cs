@@ -3,7 +3,6 @@ public class ServerUser
 {
     public string UserId;
     public string AccRef;
-    public string PartnerId = "";
     public int MCoin = 100;
     public bool IsXptBinded;
     public bool IsPaidUser;
@@ -190,25 +189,28 @@ public static class ServerData
         return new DateTimeOffset(time.ToUniversalTime()).ToUnixTimeMilliseconds();
     }
 
+    // The user behind an account ref, created on first login; a partner given at login is bound
+    // unless one already is.
     public static ServerUser FindOrCreateUser(string accRef, string partnerId)
     {
         lock (Gate)
         {
-            foreach (ServerUser user in Users.Values)
+            ServerUser user = Users.Values.FirstOrDefault(u => u.AccRef == accRef);
+            if (user == null)
             {
-                if (user.AccRef == accRef)
+                user = new ServerUser { UserId = (NextUserId++).ToString(), AccRef = accRef };
+                for (int i = 0; i < 12; i++)
                 {
-                    return user;
+                    ServerProduct product = Products[i % Products.Count];
+                    user.Records.Add(new ServerRecord { Id = i + 1, ShopName = product.Name, StartTime = Ms(SeedTime.AddHours(-i)), Won = i % 3 == 0, Thumbnail = "/upload/save/" + product.ProductNo + ".png" });
                 }
+                Users[user.UserId] = user;
             }
-            ServerUser created = new ServerUser { UserId = (NextUserId++).ToString(), AccRef = accRef, PartnerId = partnerId ?? "" };
-            for (int i = 0; i < 12; i++)
+            if (user.BindedPartnerId == "")
             {
-                ServerProduct product = Products[i % Products.Count];
-                created.Records.Add(new ServerRecord { Id = i + 1, ShopName = product.Name, StartTime = Ms(SeedTime.AddHours(-i)), Won = i % 3 == 0, Thumbnail = "/upload/save/" + product.ProductNo + ".png" });
+                user.BindedPartnerId = partnerId ?? "";
             }
-            Users[created.UserId] = created;
-            return created;
+            return user;
         }
     }
 

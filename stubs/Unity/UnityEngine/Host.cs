@@ -297,6 +297,7 @@ namespace UnityEngine
 
         internal static void SetParent(Transform t, Transform p)
         {
+            if ((object)p != null && p.destroyed) throw new InvalidOperationException("The parent Transform has been destroyed but you are still trying to access it.");
             GameObject go = t.gameObject;
             bool was = go.activeInHierarchy;
             if (t._parent != null) t._parent.children.Remove(t);
