@@ -169,7 +169,7 @@ public static class Tables
         bar.transform.SetParent(view.transform, false);
         foreach (string name in names)
         {
-            Button button = Child<Button>(bar, name);
+            Button button = Child<ButtonColorTintGroup>(bar, name);
             button.onClick.AddListener(() => onClick(button));
         }
     }
