@@ -1,7 +1,8 @@
 // Runs the game: LaunchScene first, frames paced to real time until Application.Quit or Ctrl+C.
 // The screen is printed a moment after each scene loads (once its requests have answered) and
 // whenever Enter is pressed; a line naming a button or toggle (or its label) presses it,
-// "name=text" types into an input, "drag name dx dy" drags a list, "link url" opens a deep link.
+// "name=text" types into an input, "drag name dx dy" drags a list, "hold name dx dy" and
+// "release name" hold a joystick, "link url" opens a deep link.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -61,9 +62,16 @@ public static class Program
             AndroidLinkProvider.Open(words[1]);
             return;
         }
-        if (words[0] == "drag" && words.Length == 4 && GameObject.Find(words[1]) != null)
+        GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
+        if ((words[0] == "drag" || words[0] == "hold") && words.Length == 4 && target != null)
         {
-            Host.Drag(GameObject.Find(words[1]), new Vector2(float.Parse(words[2]), float.Parse(words[3])));
+            var offset = new Vector2(float.Parse(words[2]), float.Parse(words[3]));
+            if (words[0] == "drag") Host.Drag(target, offset); else Host.Hold(target, offset);
+            return;
+        }
+        if (words[0] == "release" && target != null)
+        {
+            Host.Release(target);
             return;
         }
         int eq = line.IndexOf('=');

@@ -64,7 +64,45 @@ public static class Tables
         };
         Host.Scenes["LoadingScene"] = () =>
         {
-            new GameObject("Canvas").AddComponent<LoadingViewController>().transitionAnimator.gameObject.SetActive(false);
+            var loading = new GameObject("Canvas").AddComponent<LoadingViewController>();
+            Animator animator = loading.transitionAnimator;
+            UnityEngine.Object.Destroy(loading.transitionAnimationCallback.gameObject);
+            loading.transitionAnimationCallback = animator.gameObject.AddComponent<AnimationCallback>();
+            animator.Map("", "OnAnimationEvent:start", "OnAnimationEvent:end@0.5");
+            animator.Map("RoomTransitionEnd", "OnAnimationEvent:start", "OnAnimationEvent:end@0.5");
+            animator.gameObject.SetActive(false);
+        };
+        Host.Scenes["RoomScene"] = () =>
+        {
+            var camera = new GameObject("Main Camera");
+            camera.AddComponent<Camera>();
+            RoomController controller = camera.AddComponent<RoomController>();
+            RoomViewController room = controller.roomViewController;
+            VideoViewController video = controller.videoViewController;
+            video.imageCamera.gameObject.AddComponent<Button>();
+            room.bookmarked.name = "Bookmarked";
+            room.notBookmarked.name = "NotBookmarked";
+            foreach (Image image in new[] { room.imageBack, room.imageRecharge, room.imageStartGame, room.imageCancelBook, room.imageClaw, room.imageBookmark, room.imageResultBack, room.imageResultAgain })
+            {
+                image.gameObject.AddComponent<Button>();
+            }
+            UniJoyStick joyStick = room.imageJoyStick.gameObject.AddComponent<UniJoyStick>();
+            joyStick.ball = Child<Image>(joyStick.gameObject, "ball");
+            joyStick.fingClaw = Child<Image>(room.controlHolder, "fingClaw");
+            joyStick.fingClaw.gameObject.AddComponent<Button>();
+            room.listDiscountGameObject.Add(room.textDiscountCost.gameObject);
+            room.listDiscountGameObject.Add(room.textDiscountCostInCoin.gameObject);
+            Under(room.startGameHolder, room.imageStartGame);
+            Under(room.cancelBookingHolder, room.imageCancelBook, room.textReserversFront);
+            Under(Child<Image>(room.inCoinHolder, "TimeHolder").gameObject, room.textInCoinCountdownTime);
+            Child<Image>(room.inCoinHolder, "ImageArrow");
+            Child<Image>(room.inCoinHolder, "ImageMCoin");
+            Under(room.inCoinHolder, room.buttonInCoin, room.textCostInCoin, room.textDiscountCostInCoin, room.imageCostInCoin);
+            Under(room.controlHolder, room.imageJoyStick, room.imageClaw);
+            Under(room.timeObject, room.textTime);
+            Under(room.detailHolder, room.imageProductDetail, room.textCost, room.textDiscountCost, room.imageCost, room.textXCoinNumber);
+            Under(room.resultHolder, room.textResultName, room.textResultAgain, room.imageResultBack, room.imageResultAgain);
+            foreach (GameObject hidden in new[] { room.cancelBookingHolder, room.inCoinHolder, room.controlHolder, room.timeObject, room.resultHolder }) hidden.SetActive(false);
         };
 
         Popup<ConfirmPopupView>("ConfirmPopupView", null, Close("ButtonConfirm"));
@@ -141,6 +179,11 @@ public static class Tables
             setup?.Invoke(root);
             return root.gameObject;
         };
+    }
+
+    static void Under(GameObject parent, params Component[] children)
+    {
+        foreach (Component child in children) child.transform.SetParent(parent.transform, false);
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component

@@ -2,14 +2,18 @@
  * The game's side of the native live-game SDK (libLiveGameSDK.so, see LiveGameSDKWrapper.cs):
  * sends the claw-machine commands and controls, opens/closes/swaps the machine's video, and hands
  * what the SDK calls back to the static events that AppAdapter and VideoManager subscribe.
- * The SDK calls back from its own thread, so the events fire on that thread (AppAdapter queues the
- * commands to the main thread). The native callbacks are kept in static fields so the GC cannot
- * collect them while the SDK holds them. The message channel is initialised on the first
- * SendMessage, never at type load: nothing on the launch path touches the native library.
+ * The SDK calls back from its own thread: the message events fire on that thread (AppAdapter queues
+ * the commands to the main thread); the video events are raised on the main thread, as the video
+ * view starts coroutines from them, each frame copied first. The native callbacks are kept in
+ * static fields so the GC cannot collect them while the SDK holds them. The message channel is
+ * initialised on the first SendMessage, never at type load: nothing on the launch path touches
+ * the native library.
  */
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using LiveGameSDK;
+using UnityThread;
 using NativeSDK = LiveGameSDK.LiveGameSDK;
 
 namespace LiveGameSDK.Protocol
@@ -50,6 +54,7 @@ namespace LiveGameSDK.Protocol
         private static readonly object _lock = new object();
         private static bool _protoInitialized;
         private static bool _videoOpen;
+        private static volatile bool _framePending;
         private static int _channel = (int)LiveGameEnums.EMLiveGameCamera.EMGameCameraOfFront;
 
         #region Messages
@@ -254,41 +259,60 @@ namespace LiveGameSDK.Protocol
             }
         }
 
-        // SDK thread: (channel, status) -> status
+        // SDK thread: (channel, status) -> status, on the main thread
         private static void OnVideoConnectStatus(int channel, int status)
         {
-            Action<int> callback = videoConnectStatusCallback;
-            if (callback != null)
+            ThreadCenter.QueueOnMainThread(() =>
             {
-                Invoke(() => callback(status), "video status");
-            }
+                Action<int> callback = videoConnectStatusCallback;
+                if (callback != null)
+                {
+                    Invoke(() => callback(status), "video status");
+                }
+            });
         }
 
         private static void OnVideoOpened(int width, int height)
         {
-            Action<int, int> callback = videoOpenedCallback;
-            if (callback != null)
+            ThreadCenter.QueueOnMainThread(() =>
             {
-                Invoke(() => callback(width, height), "video opened");
-            }
+                Action<int, int> callback = videoOpenedCallback;
+                if (callback != null)
+                {
+                    Invoke(() => callback(width, height), "video opened");
+                }
+            });
         }
 
-        // The frame is only valid during this call, so it is passed on at once.
+        // The frame is only valid during this call, so it is copied; a frame that comes while the
+        // last one still waits for the main thread is dropped.
         private static void OnVideoFrameReceived(IntPtr dataPtr, int length)
         {
-            Action<IntPtr, int> callback = videoFrameReceivedCallback;
-            if (callback == null)
+            if (videoFrameReceivedCallback == null || _framePending || dataPtr == IntPtr.Zero)
             {
                 return;
             }
-            try
+            byte[] frame = new byte[length];
+            Marshal.Copy(dataPtr, frame, 0, length);
+            _framePending = true;
+            ThreadCenter.QueueOnMainThread(() =>
             {
-                callback(dataPtr, length);
-            }
-            catch (Exception e)
-            {
-                LogHelper.Error(string.Format("LiveGameService video frame callback error: {0}", e));
-            }
+                _framePending = false;
+                Action<IntPtr, int> callback = videoFrameReceivedCallback;
+                if (callback == null)
+                {
+                    return;
+                }
+                GCHandle pinned = GCHandle.Alloc(frame, GCHandleType.Pinned);
+                try
+                {
+                    Invoke(() => callback(pinned.AddrOfPinnedObject(), frame.Length), "video frame");
+                }
+                finally
+                {
+                    pinned.Free();
+                }
+            });
         }
 
         private static void OnVideoChanged(int channel)

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using static Room;
-using LiveGameSDK.LiveGameEnums;
+using static LiveGameSDK.LiveGameEnums;
 
 public class RoomViewController : MonoBehaviour
 {
@@ -241,7 +241,7 @@ public class RoomViewController : MonoBehaviour
 
         VideoManager.CloseVideo();
 
-        if (RoomManager.DisConnect() == CErrorDef.SUCCESS)
+        if (RoomManager.DisConnect() == EMErrorCode.SUCCESS)
         {
             Singleton<SceneChangeManager>.Instance.BackScene();
         }

@@ -187,7 +187,7 @@ public class VideoViewController : MonoBehaviour
     {
         // Ready means the video is ready and either the user's play state has reached Play or
         // there is no user id.
-        if (VideoManager.GetVideo().isReady && UserManager.GetUser().playState >= PlayState.Play)
+        if (VideoManager.GetVideo().isReady && UserManager.GetUser().playState >= EMPlayState.EMPLAY_CONNECTED)
         {
             return true;
         }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's assets and built-in components: textures, sprites, materials, audio,
-// Camera, Canvas, CanvasGroup and Animator. They hold state; nothing renders.
+// colliders, Camera, Canvas, CanvasGroup, Animator and the vibration motor. They hold state;
+// nothing renders.
 using System;
 using System.Collections.Generic;
 
@@ -11,10 +12,19 @@ namespace UnityEngine
         public int height { get; protected set; }
     }
 
+    public enum TextureFormat { Alpha8 }
+
     public class Texture2D : Texture
     {
+        byte[] raw;
+        internal int applied;   // uploads so far
+
         internal Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height) { }
+
+        public void LoadRawTextureData(byte[] data) { raw = (byte[])data.Clone(); }
+        public void Apply() { applied++; }
 
         // Reads the size from PNG or JPEG data, as the decoder would.
         public bool LoadImage(byte[] data)
@@ -52,7 +62,11 @@ namespace UnityEngine
         }
     }
 
-    public class Material : Object { }
+    public class Material : Object
+    {
+        internal readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+    }
 
     public class AudioClip : Object { }
 
@@ -86,27 +100,49 @@ namespace UnityEngine
         public bool interactable = true;
     }
 
-    public class Animator : Behaviour
+    public class Animator : MonoBehaviour
     {
         readonly Dictionary<string, string[]> messages = new Dictionary<string, string[]>();
 
-        // Stand-in for an animation's events: playing the state or setting the trigger sends the
-        // messages ("Method" or "Method:arg") to this object, as the clip's events would.
+        // Stand-in for an animation's events: playing the state (or setting the trigger) sends the
+        // messages ("Method", "Method:arg", either ending in "@seconds" when the event lies later in
+        // the clip) to this object, as the clip's events would. The state "" plays on enable.
         public void Map(string stateOrTrigger, params string[] sends) { messages[stateOrTrigger] = sends; }
+
+        void OnEnable() { Run(""); }
 
         void Run(string name)
         {
             if (!messages.TryGetValue(name, out string[] sends)) return;
             foreach (string s in sends)
             {
-                int colon = s.IndexOf(':');
-                if (colon < 0) gameObject.SendMessage(s);
-                else gameObject.SendMessage(s.Substring(0, colon), s.Substring(colon + 1));
+                int at = s.IndexOf('@');
+                if (at < 0) Send(s);
+                else StartCoroutine(Later(s.Substring(0, at), float.Parse(s.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture)));
             }
+        }
+
+        System.Collections.IEnumerator Later(string send, float seconds)
+        {
+            yield return new WaitForSeconds(seconds);
+            Send(send);
+        }
+
+        void Send(string s)
+        {
+            int colon = s.IndexOf(':');
+            if (colon < 0) gameObject.SendMessage(s);
+            else gameObject.SendMessage(s.Substring(0, colon), s.Substring(colon + 1));
         }
 
         public void Play(string stateName) { Run(stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Run(stateName); }
         public void SetTrigger(string name) { Run(name); }
+    }
+
+    // The phone's vibration motor: a line in the log.
+    public static class Handheld
+    {
+        public static void Vibrate() { Console.WriteLine("[Handheld.Vibrate]"); }
     }
 }

@@ -42,6 +42,7 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position;
         public Vector2 delta;
+        public Camera pressEventCamera;
     }
 
     public interface IEventSystemHandler { }
@@ -63,14 +64,71 @@ namespace UnityEngine
 {
     public static partial class Host
     {
-        // What a finger's drag does on an object: begin, one move by delta, end, on its drag handlers.
+        static readonly Dictionary<GameObject, PointerEventData> held = new Dictionary<GameObject, PointerEventData>();
+
+        // What a finger does on an object: down at its centre, then moved by offset and kept there
+        // until Release (pointer down, begin drag, drag); Drag is a hold and release at once.
+        public static void Hold(GameObject target, Vector2 offset)
+        {
+            Vector2 centre = target.transform.position;
+            var e = new PointerEventData { position = centre };
+            foreach (IPointerDownHandler h in target.components.OfType<IPointerDownHandler>().ToArray()) h.OnPointerDown(e);
+            foreach (IBeginDragHandler h in target.components.OfType<IBeginDragHandler>().ToArray()) h.OnBeginDrag(e);
+            e.position = centre + offset;
+            e.delta = offset;
+            foreach (IDragHandler h in target.components.OfType<IDragHandler>().ToArray()) h.OnDrag(e);
+            held[target] = e;
+        }
+
+        public static void Release(GameObject target)
+        {
+            if (!held.Remove(target, out PointerEventData e)) return;
+            foreach (IEndDragHandler h in target.components.OfType<IEndDragHandler>().ToArray()) h.OnEndDrag(e);
+            foreach (IPointerUpHandler h in target.components.OfType<IPointerUpHandler>().ToArray()) h.OnPointerUp(e);
+        }
+
         public static void Drag(GameObject target, Vector2 delta)
         {
-            var e = new PointerEventData { delta = delta };
-            foreach (IBeginDragHandler h in target.components.OfType<IBeginDragHandler>().ToArray()) h.OnBeginDrag(e);
-            foreach (IDragHandler h in target.components.OfType<IDragHandler>().ToArray()) h.OnDrag(e);
-            foreach (IEndDragHandler h in target.components.OfType<IEndDragHandler>().ToArray()) h.OnEndDrag(e);
+            Hold(target, delta);
+            Release(target);
         }
+    }
+
+    // Screen points are canvas points: a rectangle's local point is the screen point less its position.
+    public static class RectTransformUtility
+    {
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = screenPoint - (Vector2)rect.position;
+            return true;
+        }
+
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
+            return true;
+        }
+    }
+
+    // Immediate-mode GUI: nothing is drawn.
+    public enum TextAnchor { MiddleRight }
+
+    public class GUIStyleState
+    {
+        public Texture2D background;
+        public Color textColor;
+    }
+
+    public class GUIStyle
+    {
+        public GUIStyleState normal = new GUIStyleState();
+        public int fontSize;
+        public TextAnchor alignment;
+    }
+
+    public static class GUI
+    {
+        public static void Label(Rect position, string text, GUIStyle style) { }
     }
 }
 
@@ -78,8 +136,9 @@ namespace UnityEngine.UI
 {
     public class Graphic : UIBehaviour
     {
+        Material _material;
         public Color color = Color.white;
-        public Material material;
+        public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -97,8 +156,9 @@ namespace UnityEngine.UI
         string IDescribed.Describe()
         {
             Sprite s = overrideSprite ?? sprite;
-            if (s == null) return "[image]";
-            return s.texture != null ? "[image " + s.texture.width + "x" + s.texture.height + "]" : "[image " + s.name + "]";
+            string shown = s == null ? "[image]" : s.texture != null ? "[image " + s.texture.width + "x" + s.texture.height + "]" : "[image " + s.name + "]";
+            foreach (var t in material.textures) shown += " [" + t.Key + " " + t.Value.width + "x" + t.Value.height + (t.Value is Texture2D t2 ? ", " + t2.applied + " frames" : "") + "]";
+            return shown;
         }
     }
 
