@@ -5,7 +5,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
+using LiveGameSDK.Protocol;
 using SuperScrollView;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
@@ -36,6 +38,9 @@ public abstract class Harness : IDisposable
         Environment.SetEnvironmentVariable("UNITY_SERVER", address);
         Environment.SetEnvironmentVariable("UNITY_PREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json"));
         ServerData.Reset();
+        LiveGameService.CloseVideo();
+        LiveGameService.SendMessage("QUIT", "");
+        livegame_standin_set("reset", 0);
         Host.Reset();
         Application.OpenedUrls.Clear();
         UserManager.Logout(() => { });
@@ -84,6 +89,10 @@ public abstract class Harness : IDisposable
     {
         return All<T>().Select(c => text(c).text).ToArray();
     }
+
+    // The live-game stand-in's settings (stubs/livegame): timings, the prize's place, refusals.
+    [DllImport("libLiveGameSDK.so")]
+    protected static extern void livegame_standin_set(string name, int value);
 
     public void Dispose()
     {
