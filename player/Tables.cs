@@ -58,8 +58,7 @@ public static class Tables
             new GameObject("Main Camera").AddComponent<Camera>();
             var view = new GameObject("Canvas").AddComponent<RecordViewController>();
             List(view.mLoopListView, ListItemArrangeType.TopToBottom, 1080, 1400);
-            UnityEngine.Object.Destroy(view.itemPrefab.gameObject);
-            view.itemPrefab = Resources.Load<GameObject>("NewRecordItem").GetComponent<LoopListViewItem2>();
+            view.itemPrefab = ListItem(view.itemPrefab, "NewRecordItem");
             view.backBtn.name = "ButtonBack";
         };
         Host.Scenes["LoadingScene"] = () =>
@@ -105,16 +104,100 @@ public static class Tables
             foreach (GameObject hidden in new[] { room.cancelBookingHolder, room.inCoinHolder, room.controlHolder, room.timeObject, room.resultHolder }) hidden.SetActive(false);
         };
 
+        Host.Scenes["BackpackScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var bag = new GameObject("Canvas").AddComponent<BackpackViewController>();
+            List(bag.mLoopListView, ListItemArrangeType.TopToBottom, 1080, 1200);
+            bag.refreshPrefab = ListItem(bag.refreshPrefab, "ReFreshAndLoadMoreItem");
+            bag.itemPrefab = ListItem(bag.itemPrefab, "BackpackItem");
+            foreach (Button button in new[] { bag.buttonAll, bag.buttonPostal, bag.buttonElectronicVolume, bag.buttonConfirm })
+            {
+                button.gameObject.AddComponent<Image>();
+                Child<Text>(button.gameObject, "Text");
+            }
+            bag.backBtn.name = "ButtonBack";
+            test panels = bag.gameObject.AddComponent<test>();
+            var panelRoot = new GameObject("Panels");
+            panelRoot.transform.SetParent(bag.transform, false);
+            Under(panelRoot, panels.allprize, panels.evoucher, panels.tosend);
+            bag.buttonAll.onClick.AddListener(() => panels.sendTop(panels.allprize));
+            bag.buttonPostal.onClick.AddListener(() => panels.sendTop(panels.tosend));
+            bag.buttonElectronicVolume.onClick.AddListener(() => panels.sendTop(panels.evoucher));
+            TabBar(bag.gameObject, bag.OnButtonClick, "ButtonHome", "ButtonBag", "ButtonBookmark", "ButtonIAP", "ButtonSetting");
+        };
+        Host.Scenes["UserInfoScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var profile = new GameObject("Canvas").AddComponent<UserInfoViewController>();
+            TabBar(profile.gameObject, profile.OnButtonClick, "ButtonHome", "ButtonBag", "ButtonBookmark", "ButtonIAP", "ButtonSetting");
+        };
+        Host.Scenes["AddressListScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            new GameObject("Canvas").AddComponent<AddressListViewController>().addressItemGO = Resources.Load<GameObject>("NewAddressItem");
+        };
+        Host.Scenes["AddressDetailScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            new GameObject("Canvas").AddComponent<AddressDetailViewController>();
+        };
+        Host.Scenes["ShippingOrderScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var orders = new GameObject("Canvas").AddComponent<ShippingOrderViewController>();
+            List(orders.mLoopListView, ListItemArrangeType.TopToBottom, 1080, 1400);
+            orders.itemPrefab = ListItem(orders.itemPrefab, "ShippingOrderItem");
+        };
+
         Popup<ConfirmPopupView>("ConfirmPopupView", null, Close("ButtonConfirm"));
         Popup<XPointErrorPopupView>("XPointErrorPopupView", null, Close("ButtonConfirm"));
         Popup<YesNoPopupView>("YesNoPopupView", null, Close("ButtonYes"), Close("ButtonNo"));
         Popup<LoginPopupView>("LoginPopupView", null, "ButtonRegister", "ButtonXpoint", "ButtonGuest", "ButtonRules", "ButtonPolicy");
         Popup<PopupView>("TutorialPopupView", null, Close("ButtonYes"), Close("ButtonNo"));
+        Popup<XPointPopupView>("XPointPopupView", null, "ButtonLogin", "ButtonRegister");
         Popup<GroupPopupView>("GroupPopupView", view =>
         {
             view.groupCategoryItemGO = Resources.Load<GameObject>("GroupCategoryItem");
             view.groupPriceItemGO = Resources.Load<GameObject>("GroupPriceFliterItem");
         }, Close("ButtonConfirm"), "ButtonReset");
+
+        Popup<ItemDetailsPopUpView>("ItemDetailsPopUpView", view => view.imageGameObject.AddComponent<RawImage>(), Close("ButtonConfirm"));
+        Popup<BagRecyclePopUpView>("BagRecyclePopUpView", null, Close("ButtonSubmit"));
+        Popup<BuyAndRecycleSuccessPopUpView>("BuyAndRecycleSuccessPopUpView", null, Close("ButtonConfirm"));
+        Popup<ShippingOrderDetailsPopUpView>("ShippingOrderDetailsPopUpView", view =>
+        {
+            view.tabItems.name = "ItemsTab";
+            view.tabRemark.name = "RemarkTab";
+            foreach (Button tab in new[] { view.tabItems, view.tabRemark })
+            {
+                tab.gameObject.AddComponent<Image>();
+                tab.onClick.AddListener(() => view.TabClick(tab));
+            }
+        }, Close("ButtonConfirm"));
+        Prefab<BackpackRecycleListItem>("Prefabs/BackpackRecycleListItem", item => item.gameObject.AddComponent<Text>());
+        Prefab<ShippingOrderListItem>("Prefabs/ShippingOrderListItem", item => item.productImageGameObject.AddComponent<RawImage>());
+        Prefab<ShippingOrderListItemRemark>("Prefabs/ShippingOrderListItemRemark", null);
+        Prefab<BackpackItem>("BackpackItem", item =>
+        {
+            Size(item, 1080, 200);
+            item.gameObject.AddComponent<LoopListViewItem2>();
+            Under(item.recoverHolder, item.recoverNum);
+            Under(item.stateHolder, item.stateDetail);
+        });
+        Prefab<ShippingOrderItem>("ShippingOrderItem", item =>
+        {
+            Size(item, 1080, 160);
+            item.gameObject.AddComponent<LoopListViewItem2>();
+            item.gameObject.AddComponent<Button>().onClick.AddListener(item.ShowDetailsPopUp);
+        });
+        Prefab<NewAddressItem>("NewAddressItem", item =>
+        {
+            item.gameObject.AddComponent<Button>();
+            Under(item.addressContentGO, item.textName, item.textPhone, item.textEmail, item.textAddress);
+            Child<Button>(item.addressContentGO, "ButtonEdit").onClick.AddListener(item.OnEditAdressClicked);
+            Child<Button>(item.addContentGO, "ButtonAdd").onClick.AddListener(item.OnCreatAdressClicked);
+        });
 
         Host.Assets["Musics/bgm_01"] = new AudioClip { name = "bgm_01" };
         Prefab<AudioSource>("Prefabs/AudioSource", null);
@@ -136,7 +219,11 @@ public static class Tables
             item.inputMinPrice.onEndEdit.AddListener(item.OnMinPriceEndEdit);
             item.inputMaxPrice.onEndEdit.AddListener(item.OnMaxPriceEndEdit);
         });
-        Prefab<RefreshAndLoadMoreItem>("ReFreshAndLoadMoreItem", item => item.mText.transform.SetParent(item.mRoot.transform, false));
+        Prefab<RefreshAndLoadMoreItem>("ReFreshAndLoadMoreItem", item =>
+        {
+            item.mText.transform.SetParent(item.mRoot.transform, false);
+            item.gameObject.AddComponent<LoopListViewItem2>();
+        });
         Prefab<ProductListItem>("ProductItem", row =>
         {
             Size(row, 1080, 520);
@@ -179,6 +266,13 @@ public static class Tables
             setup?.Invoke(root);
             return root.gameObject;
         };
+    }
+
+    // A list's item prefab from the prefab table, in place of the scene's placeholder.
+    static LoopListViewItem2 ListItem(LoopListViewItem2 placeholder, string name)
+    {
+        UnityEngine.Object.Destroy(placeholder.gameObject);
+        return Resources.Load<GameObject>(name).GetComponent<LoopListViewItem2>();
     }
 
     static void Under(GameObject parent, params Component[] children)

@@ -105,7 +105,7 @@ public class BackpackItem : MonoBehaviour
 
 	private void SetCellTypeUI(EMBackPackType type)
 	{
-		if (type == EMBackPackType.EXCHANGED)
+		if (type == EMBackPackType.EMBACKPACK_NORMAL)
 		{
 			SetCellUI(toggleIsActive: true, buttoncellIsActive: true, recoverholderIsActive: true, postHolderIsActive: false, stateHolderIsActive: false);
 		}

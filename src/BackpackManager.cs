@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 public enum EMBackPackType
 {
+    EMBACKPACK_NORMAL,//全部背包
     EMBACKPACK_POSTAL,//快递背包
     EMBACKPACK_CASH,//现金卷背包
 }
@@ -92,6 +92,7 @@ public class BackpackManager
     /// </summary>
     /// <param name="isLoadMore"></param>
     /// <param name="type">
+    /// EMBACKPACK_NORMAL //全部背包
     /// EMBACKPACK_POSTAL //快递背包
     /// EMBACKPACK_CASH //现金卷背包
     /// </param>
@@ -107,13 +108,13 @@ public class BackpackManager
                 }
 
                 string url = string.Empty;
-                if(type == EMBackPackType.EMBACKPACK_POSTAL)
+                if(type == EMBackPackType.EMBACKPACK_NORMAL)
                 {
-                    url = RequestUrls.GetLocalApiUrl(HostManager.productHost, "base/bag/all");//快递背包
+                    url = RequestUrls.GetLocalApiUrl(HostManager.productHost, "base/bag/all");//全部背包
                 }
                 else if(type == EMBackPackType.EMBACKPACK_POSTAL)
                 {
-                    url = RequestUrls.GetLocalApiUrl(HostManager.productHost, "base/bag/page");//快递暂时没有放
+                    url = RequestUrls.GetLocalApiUrl(HostManager.productHost, "base/bag/page");//快递背包
                 }
                 else
                 {

@@ -103,7 +103,7 @@ public class BackpackViewController : BaseViewController
             buttonAll.enabled = true;
             buttonElectronicVolume.enabled = true;
         }
-        else if (type == EMBackPackType.EMBACKPACK_ELECTRONICVOLUME)
+        else if (type == EMBackPackType.EMBACKPACK_CASH)
         {
             buttonAll.enabled = true;
             buttonPostal.enabled = true;
@@ -213,7 +213,7 @@ public class BackpackViewController : BaseViewController
     {
         TempDisableTabButtons();
         ShowLoadingPlane();
-        SetType(EMBackPackType.EMBACKPACK_ELECTRONICVOLUME);
+        SetType(EMBackPackType.EMBACKPACK_CASH);
         Singleton<GoogleAnalyticsController>.Instance.LogScreen("Backpack_Ecoupon", GetType().ToString());
     }
 
@@ -670,7 +670,7 @@ public class BackpackViewController : BaseViewController
                 XPTIcon.gameObject.SetActive(true);
                 recoverTotal.gameObject.SetActive(true);
                 break;
-            case EMBackPackType.EMBACKPACK_ELECTRONICVOLUME:
+            case EMBackPackType.EMBACKPACK_CASH:
                 buttonConfirm.onClick.AddListener(EletronicVolumeSumitClicked);
                 InformationTitle.text = I2.Loc.LocalizationManager.GetTermTranslation("E-VoucherWillSendByEmail");
                 XPTIcon.gameObject.SetActive(false);
@@ -700,7 +700,7 @@ public class BackpackViewController : BaseViewController
                 buttonAll.GetComponent<RectTransform>().SetAsLastSibling();
                 buttonPostal.GetComponent<RectTransform>().SetAsFirstSibling();
                 break;
-            case EMBackPackType.EMBACKPACK_ELECTRONICVOLUME:
+            case EMBackPackType.EMBACKPACK_CASH:
                 buttonAll.GetComponent<Image>().color = ColorHelper.StringToColor("#2D5D87");
                 buttonAll.transform.GetChild(0).GetComponent<Text>().color = ColorHelper.StringToColor("#A8DAE5");
                 buttonElectronicVolume.GetComponent<Image>().color = ColorHelper.StringToColor("#A8DAE5");

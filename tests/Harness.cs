@@ -58,6 +58,7 @@ public abstract class Harness : IDisposable
         ProductManager.maxPrice = 9999;
         ProductManager.defaultOffsetY = 0;
         BookmarkManager.GetBookmarkProduct().Clear();
+        UserManager.addressIndex = -1;
         BookmarkManager.GetBookmarkThumbnails().Clear();
         typeof(AudioManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(BannerManager).GetField("loading", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);

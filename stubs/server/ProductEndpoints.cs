@@ -5,7 +5,7 @@ using Microsoft.Extensions.Primitives;
 public static class ProductEndpoints
 {
     // The product host's envelope: errCode 0 and a page of items.
-    static IResult Page<T>(IEnumerable<T> items, HttpRequest request, Func<T, object> json)
+    internal static IResult Page<T>(IEnumerable<T> items, HttpRequest request, Func<T, object> json)
     {
         int index = int.TryParse(request.Query["pageIndex"], out int i) ? i : 1;
         int size = int.TryParse(request.Query["pageSize"], out int s) ? s : 10;

@@ -11,6 +11,9 @@ public class ServerUser
     public List<ServerAddress> Addresses = new List<ServerAddress>();
     public int UnreadMails;
     public List<ServerRecord> Records = new List<ServerRecord>();
+    public int Xpt;
+    public List<ServerPrize> Bag = new List<ServerPrize>();
+    public List<ServerOrder> Orders = new List<ServerOrder>();
 }
 
 // A machine and the prize in it.
@@ -51,6 +54,38 @@ public class ServerRecord
     public long StartTime;
     public bool Won;
     public string Thumbnail = "";
+}
+
+// A prize in a user's bag (or in an order): a postal prize or, when CashCoupon, an e-voucher.
+public class ServerPrize
+{
+    public long ProductId;
+    public string ProductNo = "";
+    public string Name = "";
+    public string Picture = "";
+    public string DetailPicture = "";
+    public int RecyclePrice;
+    public long CreateTime;
+    public long Deadline;
+    public string State = "USERCHECKPASS";
+    public bool CashCoupon;
+    public string SourceType = "play";
+}
+
+// A shipping order; Type is "NORMAIL" (processing), "DONE" (sent) or "IGNORED" (cancelled).
+public class ServerOrder
+{
+    public string Id;
+    public string OrderNo;
+    public string Type = "NORMAIL";
+    public long CreateTime;
+    public long UpdateTime;
+    public string FullName = "";
+    public string Phone = "";
+    public string Email = "";
+    public string Address = "";
+    public string Remark = "";
+    public List<ServerPrize> Items = new List<ServerPrize>();
 }
 
 public class ServerAddress
@@ -204,6 +239,7 @@ public static class ServerData
                     ServerProduct product = Products[i % Products.Count];
                     user.Records.Add(new ServerRecord { Id = i + 1, ShopName = product.Name, StartTime = Ms(SeedTime.AddHours(-i)), Won = i % 3 == 0, Thumbnail = "/upload/save/" + product.ProductNo + ".png" });
                 }
+                SeedBag(user);
                 Users[user.UserId] = user;
             }
             if (user.BindedPartnerId == "")
@@ -212,6 +248,63 @@ public static class ServerData
             }
             return user;
         }
+    }
+
+    // Six postal prizes (products 1..6), two e-vouchers and two past orders; ids derive from the user number.
+    static void SeedBag(ServerUser user)
+    {
+        long number = long.Parse(user.UserId);
+        string[] states = { "USERCHECKPASS", "USERCHECKPASS", "INIT", "USERCHECKPASS", "CHECKFAIL", "USERCHECKPASS" };
+        for (int i = 0; i < 6; i++)
+        {
+            user.Bag.Add(Prize(number, i, Products[i], states[i]));
+        }
+        user.Bag.Add(new ServerPrize { ProductId = PrizeId(number, 6), ProductNo = "CV100", Name = "Voucher 100", RecyclePrice = 10, CashCoupon = true });
+        user.Bag.Add(new ServerPrize { ProductId = PrizeId(number, 7), ProductNo = "CV200", Name = "Voucher 200", RecyclePrice = 20, CashCoupon = true });
+        for (int i = 0; i < 8; i++)
+        {
+            ServerPrize prize = user.Bag[i];
+            prize.Picture = "/upload/save/" + prize.ProductNo + ".png";
+            prize.DetailPicture = "/upload/save/" + prize.ProductNo + "-detail.png";
+            prize.CreateTime = Ms(SeedTime.AddHours(-1 - i));
+            prize.Deadline = Ms(SeedTime.AddDays(3 + i));
+        }
+        ServerOrder done = NewOrder(user, "Alex Chen", "0912345678", "alex@example.com", "12 Harbour Road, Taipei", Ms(SeedTime.AddDays(-5)));
+        done.Type = "DONE";
+        done.UpdateTime = Ms(SeedTime.AddDays(-4));
+        done.Remark = "Delivered by courier";
+        done.Items.AddRange(new[] { Prize(number, 8, Products[6], "USERCHECKPASS"), Prize(number, 9, Products[7], "USERCHECKPASS") });
+        ServerOrder ignored = NewOrder(user, "Alex Chen", "0912345678", "alex@example.com", "99 Nowhere Lane", Ms(SeedTime.AddDays(-2)));
+        ignored.Type = "IGNORED";
+        ignored.UpdateTime = Ms(SeedTime.AddDays(-1));
+        ignored.Remark = "Address unreachable";
+        ignored.Items.Add(Prize(number, 10, Products[8], "USERCHECKPASS"));
+    }
+
+    static long PrizeId(long userNumber, int n)
+    {
+        return 4749118109107656700 + userNumber * 100 + n;
+    }
+
+    static ServerPrize Prize(long userNumber, int n, ServerProduct product, string state)
+    {
+        return new ServerPrize
+        {
+            ProductId = PrizeId(userNumber, n), ProductNo = product.ProductNo, Name = product.Name, RecyclePrice = product.Recover / 10, State = state,
+            Picture = "/upload/save/" + product.ProductNo + ".png", DetailPicture = "/upload/save/" + product.ProductNo + "-detail.png",
+        };
+    }
+
+    // Adds an order ("NORMAIL", no items yet) to the user; its id and number derive from the user number.
+    public static ServerOrder NewOrder(ServerUser user, string fullName, string phone, string email, string address, long time)
+    {
+        long number = long.Parse(user.UserId) * 1000 + user.Orders.Count + 1;
+        ServerOrder order = new ServerOrder
+        {
+            Id = number.ToString(), OrderNo = "SO" + number, CreateTime = time, UpdateTime = time, FullName = fullName, Phone = phone, Email = email, Address = address,
+        };
+        user.Orders.Add(order);
+        return order;
     }
 
     public static ServerSession IssueTokens(string userId)
