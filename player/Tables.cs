@@ -182,6 +182,7 @@ public static class Tables
         {
             Size(item, 1080, 200);
             item.gameObject.AddComponent<LoopListViewItem2>();
+            Under(item.buttonCell.gameObject, item.productName);
             Under(item.recoverHolder, item.recoverNum);
             Under(item.stateHolder, item.stateDetail);
         });
