@@ -2,7 +2,7 @@
 // The screen is printed a moment after each scene loads (once its requests have answered) and
 // whenever Enter is pressed; a line naming a button or toggle (or its label) presses it,
 // "name=text" types into an input, "drag name dx dy" drags a list, "hold name dx dy" and
-// "release name" hold a joystick, "link url" opens a deep link.
+// "release name" hold a joystick, "link url" opens a deep link, "back" closes a web view.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -54,6 +54,11 @@ public static class Program
         if (line.Length == 0)
         {
             PrintScreen();
+            return;
+        }
+        if (line == "back")
+        {
+            UiWebViewPlugin.Back();
             return;
         }
         string[] words = line.Split(' ');

@@ -153,6 +153,12 @@ public static class ServerData
     public static List<ServerCategoryGroup> Groups;
 
     // members and their logins
+    // the XPT web pages: the account the player signs in with there, or an error, or the page's close
+    public static string WebXptAccount;
+    public static int WebErrorCode;
+    public static bool WebClosed;
+    public static int NextXptAccount;
+
     public static int TokenSeconds;
     public static int NextUserId;
     public static Dictionary<string, ServerUser> Users;
@@ -179,6 +185,10 @@ public static class ServerData
             AvCustomMode = 0;
             AvrCustomMode = 0;
             PartnerLink = "";
+            WebXptAccount = "xpt-demo";
+            WebErrorCode = 0;
+            WebClosed = false;
+            NextXptAccount = 1;
 
             BannerVersion = "3";
             BannerDomain = "https://worker-v0202.membersvc.example/banner/";

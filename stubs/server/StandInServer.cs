@@ -18,6 +18,7 @@ public static class StandInServer
         InfoEndpoints.Map(app);
         MemberEndpoints.Map(app);
         ProductEndpoints.Map(app);
+        WebEndpoints.Map(app);
         BagEndpoints.Map(app);
         app.StartAsync().Wait();
         Console.WriteLine("stand-in server listening on " + Address(app));

@@ -1,6 +1,7 @@
 // Stand-in for the Android web-view plugin (com.uiwebview.UiWebViewPlugin). Showing the view fetches
 // the page through UNITY_SERVER; a page that answers {"callback": name, "message": text} sends that
-// callback to the game object, as the page's script would through the plugin's bridge.
+// callback to the game object, as the page's script would through the plugin's bridge. Closing or
+// destroying the view, or the phone's back button on it (Back), tells the game object "Destroy".
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -14,6 +15,16 @@ namespace UnityEngine
     public class UiWebViewPlugin
     {
         static readonly HttpClient client = new HttpClient();
+        static UiWebViewPlugin shown;
+
+        static UiWebViewPlugin() { Host.Resetting += () => shown = null; }
+
+        // The page on the screen, or null.
+        public static string Showing { get { return shown?.url; } }
+
+        // What the phone's back button does while a web view is shown.
+        public static void Back() { shown?.UIWebViewClose(); }
+
         readonly HashSet<string> messageNames = new HashSet<string>();
         string objectName, url;
 
@@ -26,6 +37,7 @@ namespace UnityEngine
         public void UIWebViewShowWebView()
         {
             Console.WriteLine("[web view] " + url);
+            shown = this;
             string target = UnityWebRequest.Redirect(url);
             Task.Run(async () =>
             {
@@ -51,11 +63,13 @@ namespace UnityEngine
 
         public void UIWebViewEvaluateJS(string js) { Console.WriteLine("[web view] js: " + js); }
         public void UIWebViewAddScriptMessageName(string objectName, string name) { messageNames.Add(name); }
-        public void UIWebViewDestroy() { Console.WriteLine("[web view] destroyed"); }
+        public void UIWebViewDestroy() { Closed("destroyed"); }
+        public void UIWebViewClose() { Closed("closed"); }
 
-        public void UIWebViewClose()
+        void Closed(string how)
         {
-            Console.WriteLine("[web view] closed");
+            Console.WriteLine("[web view] " + how);
+            if (shown == this) shown = null;
             AndroidJavaObject.UnitySendMessage(objectName, "Destroy", "");
         }
     }
