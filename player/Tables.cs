@@ -150,6 +150,24 @@ public static class Tables
             orders.itemPrefab = ListItem(orders.itemPrefab, "ShippingOrderItem");
         };
 
+        Host.Scenes["MailScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var mail = new GameObject("Canvas").AddComponent<MailViewController>();
+            List(mail.loopListView, ListItemArrangeType.TopToBottom, 1080, 1200);
+            UnityEngine.Object.Destroy(mail.mailItemGO);
+            mail.mailItemGO = Resources.Load<GameObject>("MailItem");
+            Under(Child<Image>(mail.mailDetailContent.gameObject, "Attachment").gameObject, mail.imageAttachmentType);
+            Under(mail.mailListContent.gameObject, mail.loopListView, mail.textNoMail, mail.buttonDeleteAll);
+            Under(mail.mailDetailContent.gameObject, mail.textTitle, mail.textMessage, mail.textRemainDays, mail.textAttachmentAmount, mail.imageClaimed, mail.buttonClaim, mail.buttonDelete);
+            foreach (Button button in new[] { mail.buttonClaim, mail.buttonDelete, mail.buttonDeleteAll })
+            {
+                button.name = "B" + button.name.Substring(1);
+                button.onClick.AddListener(() => mail.OnButtonClick(button));
+            }
+            TabBar(mail.gameObject, mail.OnButtonClick, "ButtonBack", "ButtonHome", "ButtonBag", "ButtonPlay", "ButtonBookmark", "ButtonIAP", "ButtonSetting");
+        };
+
         Popup<ConfirmPopupView>("ConfirmPopupView", null, Close("ButtonConfirm"));
         Popup<XPointErrorPopupView>("XPointErrorPopupView", null, Close("ButtonConfirm"));
         Popup<YesNoPopupView>("YesNoPopupView", null, Close("ButtonYes"), Close("ButtonNo"));
@@ -191,6 +209,12 @@ public static class Tables
             Size(item, 1080, 160);
             item.gameObject.AddComponent<LoopListViewItem2>();
             item.gameObject.AddComponent<Button>().onClick.AddListener(item.ShowDetailsPopUp);
+        });
+        Prefab<MailItem>("MailItem", item =>
+        {
+            Size(item, 1080, 160);
+            item.gameObject.AddComponent<LoopListViewItem2>();
+            item.gameObject.AddComponent<Button>().onClick.AddListener(item.OnItemClick);
         });
         Prefab<NewAddressItem>("NewAddressItem", item =>
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using DG.Tweening;
 using SuperScrollView;
 
@@ -142,7 +141,7 @@ public class MailViewController : BaseViewController
         textMessage.text = _mailDetail.message;
         textRemainDays.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("MailRemainingDays"),
            DateTimeHelper.RemainDays(DateTimeHelper.GetDate(_mailDetail.expiryTime)));
-        if (_mailDetail.attachmentType == EMMailAttachmentType.EMATTACHMENT_NULL)
+        if (_mailDetail.attachmentType == EMMailAttachmentType.EMATTACHMENT_NONE)
         {
             imageAttachmentType.transform.parent.gameObject.SetActive(false);
             textAttachmentAmount.gameObject.SetActive(false);
@@ -238,7 +237,7 @@ public class MailViewController : BaseViewController
                 {
                     _mailDetail.attachClaimed = true;
                     UpdateMailDetailContent();
-                    UserManager.GetUserInfo();
+                    UserManager.GetUserInfo(null, null);
                 }
                 else
                 {

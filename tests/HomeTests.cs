@@ -178,7 +178,6 @@ public class HomeTests : Harness
         Assert.Equal("HomeScene", ActiveScene);
         Press("ButtonGuest");
         RunUntil(() => UserManager.hasLogin);
-        ServerData.UserForToken(HttpHelper.access_token).UnreadMails = 2;
 
         foreach (var tab in new[] { ("ButtonBag", "BackpackScene"), ("ButtonBookmark", "BookmarkScene"), ("ButtonIAP", "RechargeScene"), ("ButtonMail", "MailScene"), ("ButtonSetting", "UserInfoScene") })
         {

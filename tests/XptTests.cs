@@ -130,7 +130,6 @@ public class XptTests : Harness
         RunUntil(() => UserManager.hasLogin && !Open("LoginPopupView"));
 
         ServerUser user = ServerData.UserForToken(HttpHelper.access_token);
-        user.UnreadMails = 3;
         user.MCoin = 640;
         UiWebViewPlugin.Back();
         RunUntil(() => Find<Image>("imageUnread") != null && UserManager.GetUser().mCoin == 640);

@@ -1,4 +1,4 @@
-// Stand-in for the game's HTTP backend: member login, token refresh, user info, unread mail count and partner binding.
+// Stand-in for the game's HTTP backend: member login, token refresh, user info and partner binding.
 public static class MemberEndpoints
 {
     public static void Map(WebApplication app)
@@ -51,7 +51,6 @@ public static class MemberEndpoints
             addresses = user.Addresses.Select(a => a.ToJson()).ToList(),
         })));
 
-        app.MapGet("/public/v1/getUnreadMailCount", (HttpContext context) => Reply.WithUser(context, user => Reply.Ok(new { num_unread = user.UnreadMails })));
 
         app.MapPost("/public/v1/bindPartner", async (HttpContext context) =>
         {

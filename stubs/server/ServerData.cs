@@ -9,11 +9,24 @@ public class ServerUser
     public int LatestSlotId;
     public string BindedPartnerId = "";
     public List<ServerAddress> Addresses = new List<ServerAddress>();
-    public int UnreadMails;
+    public List<ServerMail> Mails = new List<ServerMail>();
     public List<ServerRecord> Records = new List<ServerRecord>();
     public int Xpt;
     public List<ServerPrize> Bag = new List<ServerPrize>();
     public List<ServerOrder> Orders = new List<ServerOrder>();
+}
+
+// A mail in the user's mailbox; AttachType 1 is an MCoin attachment of AttachContent coins.
+public class ServerMail
+{
+    public int MailId;
+    public string Title = "";
+    public string Message = "";
+    public long ExpiryTime;
+    public bool HasRead;
+    public int AttachType;
+    public bool AttachClaimed;
+    public string AttachContent = "";
 }
 
 // A machine and the prize in it.
@@ -250,6 +263,9 @@ public static class ServerData
                     user.Records.Add(new ServerRecord { Id = i + 1, ShopName = product.Name, StartTime = Ms(SeedTime.AddHours(-i)), Won = i % 3 == 0, Thumbnail = "/upload/save/" + product.ProductNo + ".png" });
                 }
                 SeedBag(user);
+                user.Mails.Add(new ServerMail { MailId = 1, Title = "Welcome", Message = "Welcome to the claw machines!", ExpiryTime = Ms(SeedTime.AddDays(30)), HasRead = true });
+                user.Mails.Add(new ServerMail { MailId = 2, Title = "Daily gift", Message = "Here are some coins.", ExpiryTime = Ms(SeedTime.AddDays(7)), AttachType = 1, AttachContent = "50" });
+                user.Mails.Add(new ServerMail { MailId = 3, Title = "New machines", Message = "Try the new space prizes.", ExpiryTime = Ms(SeedTime.AddDays(14)) });
                 Users[user.UserId] = user;
             }
             if (user.BindedPartnerId == "")

@@ -19,6 +19,7 @@ public static class StandInServer
         MemberEndpoints.Map(app);
         ProductEndpoints.Map(app);
         WebEndpoints.Map(app);
+        MailEndpoints.Map(app);
         BagEndpoints.Map(app);
         app.StartAsync().Wait();
         Console.WriteLine("stand-in server listening on " + Address(app));

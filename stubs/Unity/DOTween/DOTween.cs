@@ -127,7 +127,7 @@ namespace DG.Tweening
             return To(duration, () => target.localScale, Vector3.Lerp, endValue, v => target.localScale = v);
         }
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return To(duration, () => target.localPosition.x, Mathf.Lerp, endValue, x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z));
         }
