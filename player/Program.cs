@@ -36,7 +36,17 @@ public static class Program
                 settle = -1;
                 PrintScreen();
             }
-            while (input.TryDequeue(out string line)) Command(line.Trim());
+            while (input.TryDequeue(out string line))
+            {
+                try
+                {
+                    Command(line.Trim());
+                }
+                catch (Exception e)
+                {
+                    UnityEngine.Debug.LogException(e);   // as Unity logs an exception thrown in a click handler
+                }
+            }
             long wait = frame * 1000 / 60 - clock.ElapsedMilliseconds;
             if (wait > 0) Thread.Sleep((int)wait);
         }
