@@ -2,7 +2,8 @@
 // The screen is printed a moment after each scene loads (once its requests have answered) and
 // whenever Enter is pressed; a line naming a button or toggle (or its label) presses it,
 // "name=text" types into an input, "drag name dx dy" drags a list, "hold name dx dy" and
-// "release name" hold a joystick, "link url" opens a deep link, "back" closes a web view.
+// "release name" hold a joystick, "link url" opens a deep link, "back" closes a web view,
+// "scene name" loads a scene the game does not reach by itself (BraintreeScene).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -72,6 +73,11 @@ public static class Program
             return;
         }
         string[] words = line.Split(' ');
+        if (words[0] == "scene" && words.Length == 2)
+        {
+            SceneManager.LoadScene(words[1]);
+            return;
+        }
         if (words[0] == "link" && words.Length == 2)
         {
             AndroidLinkProvider.Open(words[1]);

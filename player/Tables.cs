@@ -168,6 +168,25 @@ public static class Tables
             TabBar(mail.gameObject, mail.OnButtonClick, "ButtonBack", "ButtonHome", "ButtonBag", "ButtonPlay", "ButtonBookmark", "ButtonIAP", "ButtonSetting");
         };
 
+        Host.Scenes["RechargeScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var recharge = new GameObject("Canvas").AddComponent<RechargeViewController>();
+            List(recharge.mLoopListView, ListItemArrangeType.TopToBottom, 1080, 1400);
+            recharge.itemPrefab = ListItem(recharge.itemPrefab, "NewRechargeItem");
+            UnityEngine.Object.Destroy(recharge.refreshItem.gameObject);
+        };
+        // The payment test screen: Login fills the bearer, Pay runs the drop-in.
+        Host.Scenes["BraintreeScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var screen = new GameObject("Canvas").AddComponent<CanvasScript>();
+            new GameObject("Braintree").AddComponent<Braintree>();
+            Child<Button>(screen.gameObject, "ButtonLogin").onClick.AddListener(screen.Login);
+            Child<Button>(screen.gameObject, "ButtonPay").onClick.AddListener(screen.OnClick);
+            screen.overlay.SetActive(false);
+        };
+
         Popup<ConfirmPopupView>("ConfirmPopupView", null, Close("ButtonConfirm"));
         Popup<XPointErrorPopupView>("XPointErrorPopupView", null, Close("ButtonConfirm"));
         Popup<YesNoPopupView>("YesNoPopupView", null, Close("ButtonYes"), Close("ButtonNo"));
@@ -210,6 +229,22 @@ public static class Tables
             item.gameObject.AddComponent<LoopListViewItem2>();
             item.gameObject.AddComponent<Button>().onClick.AddListener(item.ShowDetailsPopUp);
         });
+        Popup<BuyMCoinConfirmPopupView>("BuyMCoinConfirmPopupView", null, Close("ButtonYes"), Close("ButtonNo"));
+        Prefab<NewRechargeItem>("NewRechargeItem", item =>
+        {
+            Size(item, 1080, 240);
+            item.gameObject.AddComponent<LoopListViewItem2>();
+            Under(item.buyButton.gameObject, item.rechargeNameNum);
+            Child<Text>(item.rechargeName, "Text");
+            Child<Text>(item.buyButtonLimit.gameObject, "Text");
+            Child<Text>(item.numPlane, "Text");
+            Child<Text>(item.numPlane, "PlusSign");
+            Under(item.numPlane, item.rechargeNum1, item.rechargeNum2);
+        });
+        for (int i = 0; i <= 7; i++)
+        {
+            Host.Assets["Images/NewRecharge/coins_" + i] = Sprite.Create(new Texture2D(64, 64) { name = "coins_" + i }, new Rect(0, 0, 64, 64), Vector2.zero);
+        }
         Prefab<MailItem>("MailItem", item =>
         {
             Size(item, 1080, 160);

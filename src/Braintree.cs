@@ -5,6 +5,9 @@
  */
 using UnityEngine;
 
+// What DropIn's caller gets: the plugin's result string.
+public delegate void PrirotixBraintreeDelegate(string result);
+
 public class Braintree : MonoBehaviour {
 	protected static Braintree _inst;
 	private PrirotixBraintreeDelegate myDelegate;

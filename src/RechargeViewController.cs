@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Debug = UnityEngine.Debug;
 using I2.Loc;
-using Stores;
 using SuperScrollView;
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,7 +8,7 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
     private IStoreController _controller;
     private IExtensionProvider _provider;
     private ConfigurationBuilder _builder;
-    private Product _pendingProduct;
+    private UnityEngine.Purchasing.Product _pendingProduct;
     private Action<bool> _initCallback;
 
     public bool isInit
@@ -44,7 +44,7 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
         HashSet<ProductDefinition> needFetchProducts = new HashSet<ProductDefinition>();
         foreach (RechargeProduct product in products)
         {
-            Product p = _controller.products.WithID(product.storeInfo);
+            UnityEngine.Purchasing.Product p = _controller.products.WithID(product.storeInfo);
             if (p == null)
             {
                 needFetchProducts.Add(new ProductDefinition(product.storeInfo, ProductType.NonConsumable));
@@ -66,7 +66,7 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
         List<RechargeProduct> rsList = new List<RechargeProduct>();
         foreach (RechargeProduct product in products)
         {
-            Product p = _controller.products.WithID(product.storeInfo);
+            UnityEngine.Purchasing.Product p = _controller.products.WithID(product.storeInfo);
             if (p != null)
             {
                 rsList.Add(product);
@@ -118,7 +118,7 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
     /// <summary>
     /// Called when a purchase fails.
     /// </summary>
-    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
+    public void OnPurchaseFailed(UnityEngine.Purchasing.Product product, PurchaseFailureReason reason)
     {
         Debug.Log("OnPurchaseFailed:" + reason);
         TipManager.Instance().DismissLoading();
@@ -211,7 +211,7 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
             return;
         }
 
-        Product findProduct = _controller.products.WithID(productId);
+        UnityEngine.Purchasing.Product findProduct = _controller.products.WithID(productId);
         if (findProduct == null)
         {
             Debug.Log(string.Format("Fail to PurchaseProduct:{0}. Can not find the product by id", productId));
@@ -224,7 +224,7 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
     /// Buy the product
     /// </summary>
     /// <param name="product"></param>
-    private void PurchaseProduct(Product product)
+    private void PurchaseProduct(UnityEngine.Purchasing.Product product)
     {
         if (product == null)
         {
@@ -240,7 +240,7 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
         _controller.InitiatePurchase(product);
     }
 
-    bool ConfirmPendingPurchase(Product product)
+    bool ConfirmPendingPurchase(UnityEngine.Purchasing.Product product)
     {
         if (product == null)
         {

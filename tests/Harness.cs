@@ -59,6 +59,7 @@ public abstract class Harness : IDisposable
         ProductManager.defaultOffsetY = 0;
         BookmarkManager.GetBookmarkProduct().Clear();
         UserManager.addressIndex = -1;
+        UnityEngine.Purchasing.Store.Approve = null;
         BookmarkManager.GetBookmarkThumbnails().Clear();
         typeof(AudioManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(BannerManager).GetField("loading", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);

@@ -14,6 +14,38 @@ public class ServerUser
     public int Xpt;
     public List<ServerPrize> Bag = new List<ServerPrize>();
     public List<ServerOrder> Orders = new List<ServerOrder>();
+    public Dictionary<int, int> Purchases = new Dictionary<int, int>();   // MCoin product id -> times bought
+}
+
+// A pack of MCoin products on the recharge page; PackType 1 is a limited pack, shown with its end time.
+public class ServerPack
+{
+    public int PackId;
+    public int PackType;
+    public long StartTime;
+    public long EndTime;
+    public List<ServerCoinProduct> Products = new List<ServerCoinProduct>();
+}
+
+// An MCoin product; StoreInfo is its id in the phone's store, which the receipt names as productId.
+public class ServerCoinProduct
+{
+    public int ProductId;
+    public string NameKey = "";
+    public double Price;
+    public int Base;
+    public int Bonus;
+    public int PurchaseLimit;
+    public string StoreInfo = "";
+
+    public object ToJson()
+    {
+        return new
+        {
+            product_id = ProductId, product_name_key = NameKey, currency_type = "USD", currency_price = Price, m_coin_base = Base, m_coin_bonus = Bonus,
+            purchase_limit = PurchaseLimit, store_info = StoreInfo,
+        };
+    }
 }
 
 // A mail in the user's mailbox; AttachType 1 is an MCoin attachment of AttachContent coins.
@@ -165,6 +197,11 @@ public static class ServerData
     public static List<ServerProduct> Products;
     public static List<ServerCategoryGroup> Groups;
 
+    // the MCoin shop: its packs, the store transactions already credited, the coins a redeem code gives
+    public static List<ServerPack> Packs;
+    public static HashSet<string> UsedTransactions;
+    public static int RedeemCoins;
+
     // members and their logins
     // the XPT web pages: the account the player signs in with there, or an error, or the page's close
     public static string WebXptAccount;
@@ -233,6 +270,28 @@ public static class ServerData
                     Categories = i % 6 == 0 ? new List<string> { types[i % 3], themes[i % 2], "P100" } : new List<string> { types[i % 3], themes[i % 2] },
                 });
             }
+
+            Packs = new List<ServerPack>
+            {
+                new ServerPack
+                {
+                    PackId = 1, PackType = 0, StartTime = Ms(SeedTime.AddDays(-30)), EndTime = Ms(SeedTime.AddDays(365)), Products =
+                    {
+                        new ServerCoinProduct { ProductId = 101, NameKey = "Coins100", Price = 0.99, Base = 100, Bonus = 0, StoreInfo = "com.claw.coins100" },
+                        new ServerCoinProduct { ProductId = 102, NameKey = "Coins200", Price = 1.99, Base = 200, Bonus = 20, StoreInfo = "com.claw.coins200" },
+                        new ServerCoinProduct { ProductId = 103, NameKey = "Coins500", Price = 4.99, Base = 500, Bonus = 100, StoreInfo = "com.claw.coins500" },
+                    },
+                },
+                new ServerPack
+                {
+                    PackId = 2, PackType = 1, StartTime = Ms(SeedTime.AddDays(-1)), EndTime = Ms(SeedTime.AddDays(7)), Products =
+                    {
+                        new ServerCoinProduct { ProductId = 201, NameKey = "Special1500", Price = 9.99, Base = 1000, Bonus = 500, PurchaseLimit = 1, StoreInfo = "com.claw.special1500" },
+                    },
+                },
+            };
+            UsedTransactions = new HashSet<string>();
+            RedeemCoins = 100;
 
             TokenSeconds = 86400;
             NextUserId = 10001;

@@ -21,6 +21,7 @@ public static class StandInServer
         WebEndpoints.Map(app);
         MailEndpoints.Map(app);
         BagEndpoints.Map(app);
+        RechargeEndpoints.Map(app);
         app.StartAsync().Wait();
         Console.WriteLine("stand-in server listening on " + Address(app));
         return app;

@@ -6,7 +6,7 @@ using System.Text.Json;
 
 public static class WebEndpoints
 {
-    static IResult Page(string callback, object message)
+    internal static IResult Page(string callback, object message)
     {
         return Reply.Ok(new { callback = callback, message = JsonSerializer.Serialize(message, Reply.Options) });
     }

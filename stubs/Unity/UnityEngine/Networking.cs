@@ -45,6 +45,10 @@ namespace UnityEngine.Networking
         }
 
         public static UnityWebRequest Get(string url) { return new UnityWebRequest(url, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
+        public static UnityWebRequest Post(string url, string postData)
+        {
+            return new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)));
+        }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
         public void SetRequestHeader(string name, string value) { headers[name] = value; }
@@ -57,6 +61,8 @@ namespace UnityEngine.Networking
             var original = new Uri(url.Contains("://") ? url : "http://" + url);
             return server.TrimEnd('/') + original.PathAndQuery;
         }
+
+        public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

@@ -177,6 +177,27 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
     }
 
+    // Unity's JSON for plain objects: public fields, handed on to the framework's JSON.
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+        public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
+        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
+    }
+
+    public class WWW
+    {
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+    }
+
+    public class WWWForm
+    {
+        readonly Dictionary<string, string> fields = new Dictionary<string, string>();
+        public void AddField(string fieldName, string value) { fields[fieldName] = value; }
+    }
+
+    public class Logger { }
+
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 
