@@ -1,4 +1,5 @@
-// Runs the game: LaunchScene first, frames paced to real time until Application.Quit or Ctrl+C.
+// Runs the game: LaunchScene first (or the scene named on the command line: HostScene, FacebookScene,
+// BraintreeScene), frames paced to real time until Application.Quit or Ctrl+C.
 // The screen is printed a moment after each scene loads (once its requests have answered) and
 // whenever Enter is pressed; a line naming a button or toggle (or its label) presses it,
 // "name=text" types into an input, "drag name dx dy" drags a list, "hold name dx dy" and
@@ -18,7 +19,7 @@ public static class Program
 {
     static readonly ConcurrentQueue<string> input = new ConcurrentQueue<string>();
 
-    public static void Main()
+    public static void Main(string[] args)
     {
         Tables.Register();
         bool stop = false;
@@ -27,7 +28,7 @@ public static class Program
 
         int settle = -1;
         SceneManager.sceneLoaded += (scene, mode) => settle = 0;
-        SceneManager.LoadScene("LaunchScene");
+        SceneManager.LoadScene(args.Length > 0 ? args[0] : "LaunchScene");
         var clock = Stopwatch.StartNew();
         for (long frame = 1; !stop && !Host.QuitRequested; frame++)
         {
@@ -101,7 +102,7 @@ public static class Program
         if (go != null && eq >= 0 && go.GetComponent<InputField>() != null) go.GetComponent<InputField>().Type(line.Substring(eq + 1));
         else if (go != null && go.GetComponent<Toggle>() != null) go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
         else if (go != null && go.GetComponent<Button>() != null) go.GetComponent<Button>().Press();
-        else Console.WriteLine("no active button, toggle or input named or labelled " + name);
+        else if (!Host.PressGui(name)) Console.WriteLine("no active button, toggle or input named or labelled " + name);
     }
 
     // The button, toggle or input that shows this text.

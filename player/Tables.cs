@@ -176,6 +176,31 @@ public static class Tables
             recharge.itemPrefab = ListItem(recharge.itemPrefab, "NewRechargeItem");
             UnityEngine.Object.Destroy(recharge.refreshItem.gameObject);
         };
+        Host.Scenes["SettingScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            var settings = new GameObject("Canvas").AddComponent<SettingViewController>();
+            settings.buttonMusic.gameObject.AddComponent<Image>();
+            Under(settings.vistorView, settings.buttonStart, settings.buttonRegister, settings.buttonLogin);
+            Under(settings.aboutView, settings.buttonLogout);
+            TabBar(settings.gameObject, settings.OnButtonClick, "ButtonHome", "ButtonBag", "ButtonBookmark", "ButtonIAP", "ButtonSetting", "ButtonContactUs");
+        };
+        // The debug host screen: the hosts in inputs, a button per host set, Submit and Webview.
+        Host.Scenes["HostScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            new GameObject("Canvas").AddComponent<HostView>();
+            new GameObject("UiWebView").AddComponent<UiWebView>();
+        };
+        // The Facebook SDK's example menus.
+        Host.Scenes["FacebookScene"] = () =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            foreach (string menu in new[] { "AccessTokenMenu", "AppLinks", "AppEvents" })
+            {
+                new GameObject(menu).AddComponent(typeof(HomeViewController).Assembly.GetType("Facebook.Unity.Example." + menu));   // internal classes
+            }
+        };
         // The payment test screen: Login fills the bearer, Pay runs the drop-in.
         Host.Scenes["BraintreeScene"] = () =>
         {
@@ -230,6 +255,8 @@ public static class Tables
             item.gameObject.AddComponent<Button>().onClick.AddListener(item.ShowDetailsPopUp);
         });
         Popup<BuyMCoinConfirmPopupView>("BuyMCoinConfirmPopupView", null, Close("ButtonYes"), Close("ButtonNo"));
+        Popup<UserZendeskRegisterFormPopupView>("UserZendeskRegisterFormPopupView", null, "ButtonYes", Close("ButtonNo"));
+        Host.Assets["Images/placeholder"] = Sprite.Create(new Texture2D(120, 120) { name = "placeholder" }, new Rect(0, 0, 120, 120), Vector2.zero);
         Prefab<NewRechargeItem>("NewRechargeItem", item =>
         {
             Size(item, 1080, 240);

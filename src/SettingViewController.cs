@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using static I2.Loc.LocalizationManager;
-using EnhancedUI.EnhancedScroller;
 public class SettingViewController : BaseViewController
 {        
     public RectTransform rtContent;

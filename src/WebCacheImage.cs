@@ -69,6 +69,7 @@ public class WebCacheImage : Image
 			Texture2D texture = www.texture;
 			//将Texture2D转byte[]
 			byte[] bytes = texture.EncodeToPNG();
+			Directory.CreateDirectory(path);
 			File.WriteAllBytes(path + url.GetHashCode(), bytes);   //将byte[]保持成PNG图片
 
 			CacheHelper.Save(urlBak, url.GetHashCode().ToString());

@@ -1,4 +1,5 @@
-// Stand-in for the game's HTTP backend: member login, token refresh, user info and partner binding.
+// Stand-in for the game's HTTP backend: member login, token refresh, user info, support accounts and
+// partner binding.
 public static class MemberEndpoints
 {
     public static void Map(WebApplication app)
@@ -51,6 +52,32 @@ public static class MemberEndpoints
             addresses = user.Addresses.Select(a => a.ToJson()).ToList(),
         })));
 
+
+        // Support: whether the user has a support account, and registering one; an e-mail another
+        // user registered is refused.
+        app.MapPost("/public/v1/checkIsZendeskUserRegistered", (HttpContext context) => Reply.WithUser(context, user => Reply.Ok(new
+        {
+            status = 200, error_code = 0, registered = user.ZendeskEmail != "" ? "true" : "false",
+        })));
+
+        app.MapPost("/public/v1/registerZendeskUserInfo", async (HttpRequest request) =>
+        {
+            Dictionary<string, string> body = await Reply.Body(request);
+            string email = body.GetValueOrDefault("email") ?? "";
+            return Reply.WithUser(request.HttpContext, user =>
+            {
+                if (email == "" || string.IsNullOrEmpty(body.GetValueOrDefault("user-name")))
+                {
+                    return Reply.Error(400, 10002, "user-name and email are needed");
+                }
+                if (ServerData.Users.Values.Any(u => u != user && u.ZendeskEmail == email))
+                {
+                    return Reply.Ok(new { errCode = 30074, message = "Email已存在" });
+                }
+                user.ZendeskEmail = email;
+                return Reply.Ok(new { errCode = 0 });
+            });
+        });
 
         app.MapPost("/public/v1/bindPartner", async (HttpContext context) =>
         {

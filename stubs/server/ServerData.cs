@@ -10,6 +10,7 @@ public class ServerUser
     public string BindedPartnerId = "";
     public List<ServerAddress> Addresses = new List<ServerAddress>();
     public List<ServerMail> Mails = new List<ServerMail>();
+    public string ZendeskEmail = "";
     public List<ServerRecord> Records = new List<ServerRecord>();
     public int Xpt;
     public List<ServerPrize> Bag = new List<ServerPrize>();

@@ -102,6 +102,8 @@ namespace UnityEngine
             RunCoroutines(false);
             Safe(() => FrameUpdate?.Invoke());
             Broadcast("LateUpdate");
+            GUI.drawn.Clear();
+            Broadcast("OnGUI");
             RunCoroutines(true);
             ProcessDestroys();
         }

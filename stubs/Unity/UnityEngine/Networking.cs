@@ -2,6 +2,7 @@
 // setting UNITY_SERVER is set (e.g. http://127.0.0.1:5080), every request goes to that server,
 // path and query kept. Results are handed back on the main thread, in a later frame.
 using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
@@ -64,9 +65,11 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
 
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public UnityWebRequestAsyncOperation SendWebRequest() { return Start(new UnityWebRequestAsyncOperation()); }
+
+        internal UnityWebRequestAsyncOperation Start(UnityWebRequestAsyncOperation op)
         {
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            op.webRequest = this;
             var message = new HttpRequestMessage(new HttpMethod(method), Redirect(url));
             if (uploadHandler != null)
             {
@@ -177,5 +180,50 @@ namespace UnityEngine.Networking
     {
         public static UnityWebRequest GetTexture(string uri) { return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null); }
         public static UnityWebRequest GetTexture(string uri, bool nonReadable) { return GetTexture(uri); }
+    }
+}
+
+namespace UnityEngine
+{
+    using UnityEngine.Networking;
+
+    // The old download object: a web address through UnityWebRequest, or a file:// path read at once.
+    public class WWW : UnityWebRequestAsyncOperation
+    {
+        readonly byte[] fileBytes;
+        readonly string fileError;
+
+        public WWW(string url)
+        {
+            if (url.StartsWith("file://"))
+            {
+                try
+                {
+                    fileBytes = File.ReadAllBytes(url.Substring("file://".Length));
+                }
+                catch (Exception e)
+                {
+                    fileError = e.Message;
+                }
+                isDone = true;
+                return;
+            }
+            UnityWebRequest.Get(url).Start(this);
+        }
+
+        public string error { get { return webRequest == null ? fileError : webRequest.error; } }
+        public byte[] bytes { get { return webRequest == null ? fileBytes : webRequest.downloadHandler.data; } }
+
+        public Texture2D texture
+        {
+            get
+            {
+                var t = new Texture2D(2, 2);
+                t.LoadImage(bytes);
+                return t;
+            }
+        }
+
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
     }
 }

@@ -185,11 +185,6 @@ namespace UnityEngine
         public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
     }
 
-    public class WWW
-    {
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-    }
-
     public class WWWForm
     {
         readonly Dictionary<string, string> fields = new Dictionary<string, string>();

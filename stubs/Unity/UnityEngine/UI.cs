@@ -110,7 +110,8 @@ namespace UnityEngine
         }
     }
 
-    // Immediate-mode GUI: nothing is drawn.
+    // Immediate-mode GUI: nothing is drawn; a button drawn in the last OnGUI pass can be pressed by
+    // its label (Host.PressGui), and the next pass reports it pressed.
     public enum TextAnchor { MiddleRight }
 
     public class GUIStyleState
@@ -128,7 +129,29 @@ namespace UnityEngine
 
     public static class GUI
     {
+        internal static readonly HashSet<string> drawn = new HashSet<string>();
+        internal static string pressed;
+
         public static void Label(Rect position, string text, GUIStyle style) { }
+
+        public static bool Button(Rect position, string text)
+        {
+            drawn.Add(text);
+            if (pressed != text) return false;
+            pressed = null;
+            return true;
+        }
+    }
+
+    public static partial class Host
+    {
+        // What a tap on an immediate-mode button does; false when no such button is on the screen.
+        public static bool PressGui(string label)
+        {
+            if (!GUI.drawn.Contains(label)) return false;
+            GUI.pressed = label;
+            return true;
+        }
     }
 }
 
