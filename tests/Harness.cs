@@ -29,11 +29,6 @@ public abstract class Harness : IDisposable
             server = StandInServer.Start("http://127.0.0.1:0");
             address = StandInServer.Address(server);
             Tables.Register();
-            // The scenes of later screens only need to be there to be loaded.
-            foreach (string name in new[] { "BackpackScene", "RechargeScene", "MailScene", "UserInfoScene", "SettingScene" })
-            {
-                if (!Host.Scenes.ContainsKey(name)) Host.Scenes[name] = () => new GameObject(name);
-            }
         }
         Environment.SetEnvironmentVariable("UNITY_SERVER", address);
         Environment.SetEnvironmentVariable("UNITY_PREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json"));
