@@ -36,6 +36,10 @@ public abstract class Harness : IDisposable
         LiveGameService.CloseVideo();
         LiveGameService.SendMessage("QUIT", "");
         livegame_standin_set("reset", 0);
+        // What the last test left in flight (answers, machine replies) lands before the reset, not in this test.
+        var clock = Stopwatch.StartNew();
+        while (UnityEngine.Networking.UnityWebRequest.InFlight > 0 && clock.ElapsedMilliseconds < 5000) Thread.Sleep(5);
+        Thread.Sleep(50);
         Host.Reset();
         Application.OpenedUrls.Clear();
         UserManager.Logout(() => { });
@@ -55,6 +59,7 @@ public abstract class Harness : IDisposable
         BookmarkManager.GetBookmarkProduct().Clear();
         UserManager.addressIndex = -1;
         UnityEngine.Purchasing.Store.Approve = null;
+        RoomManager.Clean();
         BookmarkManager.GetBookmarkThumbnails().Clear();
         typeof(AudioManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(BannerManager).GetField("loading", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);

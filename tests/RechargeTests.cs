@@ -99,10 +99,11 @@ public class RechargeTests : Harness
         livegame_standin_set("ready_wait_ms", 100);
         Home();
         All<SuperScrollView.ProductItemDetail>().First(card => card.textProductName.text == "Figure animal #4").GetComponent<Button>().Press();
-        RunUntil(() => ActiveScene == "RoomScene" && UserManager.GetUser().playState == EMPlayState.EMPLAY_CONNECTED && All<RoomViewController>().Length == 1 && All<RoomViewController>()[0].imageStartGame.GetComponent<Button>().interactable);
-        All<RoomViewController>()[0].imageStartGame.GetComponent<Button>().Press();
+        RunUntil(() => ActiveScene == "RoomScene" && !Screen.Contains("== LoadingScene ==") && UserManager.GetUser().playState == EMPlayState.EMPLAY_CONNECTED && All<RoomViewController>().Length == 1 && All<RoomViewController>()[0].imageStartGame.GetComponent<Button>().interactable);
+        RoomViewController room = All<RoomViewController>()[0];
+        room.imageStartGame.GetComponent<Button>().Press();
         RunUntil(() => UserManager.GetUser().playState == EMPlayState.EMPLAY_READY_START);
-        All<RoomViewController>()[0].imageRecharge.GetComponent<Button>().Press();
+        room.imageRecharge.GetComponent<Button>().Press();
         RunUntil(() => ActiveScene == "RechargeScene" && Rows.Length == 4 && !Screen.Contains("== LoadingScene =="));
         Press("buttonBack");
         RunUntil(() => ActiveScene == "RoomScene" && !Screen.Contains("== LoadingScene ==") && All<RoomViewController>().Length == 1);

@@ -79,7 +79,6 @@ public static class WebEndpoints
         foreach (string page in new[] { "/tnc", "/policy", "/tutorials" })
         {
             app.MapGet(page, () => Results.Content("<html><body><h1>" + page.TrimStart('/') + "</h1></body></html>", "text/html"));
-            app.MapGet(page + "/", () => Results.Content("<html><body><h1>" + page.TrimStart('/') + "</h1></body></html>", "text/html"));
         }
     }
 }
