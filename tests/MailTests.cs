@@ -73,6 +73,15 @@ public class MailTests : Harness
         RunUntil(() => Rows.Length == 3 && !Rows[2].imageUnread.activeSelf);
     }
 
+    // Claims a mail's attachment straight through MailManager: "" when claimed, else the error text.
+    string Claim(int mailId)
+    {
+        string answer = null;
+        MailManager.ClaimAttachment(mailId, null, (success, e) => answer = success ? "" : e);
+        RunUntil(() => answer != null);
+        return answer;
+    }
+
     [Fact]
     public void ClaimingAddsTheCoinsOnce()
     {
@@ -85,14 +94,8 @@ public class MailTests : Harness
         Assert.Equal(150, user.MCoin);
         Assert.True(View.buttonDelete.gameObject.activeSelf);
 
-        string error = null;
-        MailManager.ClaimAttachment(2, null, (success, e) => error = success ? "" : e);
-        RunUntil(() => error != null);
-        Assert.Equal("serverErrorCode_10000", error);
-        error = null;
-        MailManager.ClaimAttachment(1, null, (success, e) => error = success ? "" : e);
-        RunUntil(() => error != null);
-        Assert.Equal("serverErrorCode_10000", error);
+        Assert.Equal("serverErrorCode_10000", Claim(2));
+        Assert.Equal("serverErrorCode_10000", Claim(1));
         Assert.Equal(150, user.MCoin);
     }
 

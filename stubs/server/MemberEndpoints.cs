@@ -13,15 +13,7 @@ public static class MemberEndpoints
                 return Reply.Error(400, 10002, "acc-ref is missing");
             }
             ServerUser user = ServerData.FindOrCreateUser(accRef, body.GetValueOrDefault("partner-id"));
-            ServerSession session = ServerData.IssueTokens(user.UserId);
-            return Reply.Ok(new
-            {
-                user_id = user.UserId,
-                access_token = session.AccessToken,
-                token_type = "Bearer",
-                expires_in = ServerData.TokenSeconds,
-                refresh_token = session.RefreshToken,
-            });
+            return Reply.Login(user);
         });
 
         app.MapPost("/public/v1/refreshToken", async (HttpRequest request) =>

@@ -87,15 +87,7 @@ public static class RechargeEndpoints
                 return Reply.Error(400, 10002, "udid is missing");
             }
             ServerUser user = ServerData.FindOrCreateUser(udid, "");
-            ServerSession session = ServerData.IssueTokens(user.UserId);
-            return Reply.Ok(new
-            {
-                user_id = user.UserId,
-                access_token = session.AccessToken,
-                token_type = "Bearer",
-                expires_in = ServerData.TokenSeconds,
-                refresh_token = session.RefreshToken,
-            });
+            return Reply.Login(user);
         });
 
         // The redeem-code page, answering as its script does once the player has redeemed a code

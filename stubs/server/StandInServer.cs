@@ -96,6 +96,20 @@ internal static class Reply
         return fields;
     }
 
+    // A new login for the user: its tokens, as the member host's login calls answer.
+    public static IResult Login(ServerUser user)
+    {
+        ServerSession session = ServerData.IssueTokens(user.UserId);
+        return Ok(new
+        {
+            user_id = user.UserId,
+            access_token = session.AccessToken,
+            token_type = "Bearer",
+            expires_in = ServerData.TokenSeconds,
+            refresh_token = session.RefreshToken,
+        });
+    }
+
     // Resolves the user from "Authorization: Bearer <token>" and runs action under the data lock, or answers 401.
     public static IResult WithUser(HttpContext context, Func<ServerUser, IResult> action)
     {
