@@ -4,7 +4,7 @@
 // whenever Enter is pressed; a line naming a button or toggle (or its label) presses it,
 // "name=text" types into an input, "drag name dx dy" drags a list, "hold name dx dy" and
 // "release name" hold a joystick, "link url" opens a deep link, "back" closes a web view,
-// "scene name" loads a scene the game does not reach by itself (BraintreeScene).
+// "submit name=value ..." sends the web view's form, "scene name" loads a scene the game does not reach by itself (BraintreeScene).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -77,6 +77,11 @@ public static class Program
         if (words[0] == "scene" && words.Length == 2)
         {
             SceneManager.LoadScene(words[1]);
+            return;
+        }
+        if (words[0] == "submit")
+        {
+            UiWebViewPlugin.Submit(words.Skip(1).ToArray());
             return;
         }
         if (words[0] == "link" && words.Length == 2)

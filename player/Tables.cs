@@ -287,7 +287,8 @@ public static class Tables
         });
 
         Host.Assets["Musics/bgm_01"] = new AudioClip { name = "bgm_01" };
-        Prefab<AudioSource>("Prefabs/AudioSource", null);
+        // The one music source AudioManager keeps for the whole game outlives the scene that made it.
+        Prefab<AudioSource>("Prefabs/AudioSource", source => UnityEngine.Object.DontDestroyOnLoad(source.gameObject));
         Prefab<Image>("BannerDot", null);
         Prefab<BannerItem>("BannerItem", item =>
         {

@@ -102,7 +102,14 @@ public class BackpackTests : Harness
         Assert.Equal("130", All<BuyAndRecycleSuccessPopUpView>()[0].textAmount.text);
         Assert.Equal(130, user.Xpt);
         Assert.Equal(6, user.Bag.Count);
+        Assert.Equal(user.Bag.Select(p => p.Name).OrderBy(n => n), Rows.Select(r => r.productName.text).OrderBy(n => n));
+        Assert.DoesNotContain(Rows, r => r.mToggle.isOn);
         Press("ButtonConfirm");
+        user.Bag.RemoveAt(0);
+        Frames(2);
+        Host.Drag(GameObject.Find("Canvas/mLoopListView"), new Vector2(0, -300));
+        RunUntil(() => Rows.Length == 5);
+        Assert.Equal(user.Bag.Select(p => p.Name).OrderBy(n => n), Rows.Select(r => r.productName.text).OrderBy(n => n));
 
         user.IsXptBinded = false;
         RunUntil(() => bag.buttonConfirm.enabled && Rows.Any(r => r.productName.text == "Figure animal #4"));
@@ -111,7 +118,7 @@ public class BackpackTests : Harness
         RunUntil(() => All<BagRecyclePopUpView>().Length == 1);
         Press("ButtonSubmit");
         RunUntil(() => GameObject.Find("XPointErrorPopupView(Clone)") != null);
-        Assert.Equal(6, user.Bag.Count);
+        Assert.Equal(5, user.Bag.Count);
     }
 
     [Fact]

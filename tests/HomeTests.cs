@@ -221,9 +221,15 @@ public class HomeTests : Harness
     }
 
     [Fact]
-    public void HomeMusicPlaysUnlessMuted()
+    public void HomeMusicPlaysAcrossScenesUnlessMuted()
     {
+        SignedIn();
         Home();
+        Assert.True(Find<AudioSource>("AudioSource(Clone)").isPlaying);
+        Press("ButtonMail");
+        RunUntil(() => ActiveScene == "MailScene");
+        Press("ButtonBack");
+        RunUntil(() => ActiveScene == "HomeScene" && All<HomeViewController>().Length == 1);
         Assert.True(Find<AudioSource>("AudioSource(Clone)").isPlaying);
         Host.Reset();
         FreshStatics();

@@ -84,11 +84,22 @@ public class RechargeTests : Harness
     }
 
     [Fact]
-    public void RedeemPageCreditsTheCoins()
+    public void RedeemPageCreditsAValidCodeOnce()
     {
         ServerUser user = OpenRecharge();
         Press("buttonExchange");
+        RunUntil(() => UiWebViewPlugin.Page != null);
+        UiWebViewPlugin.Submit("code=NOPE");
+        RunUntil(() => UiWebViewPlugin.Page != null && UiWebViewPlugin.Page.StartsWith("70001"));
+        UiWebViewPlugin.Submit("code=ABC123");
         RunUntil(() => UserManager.GetUser().mCoin == 200 && Screen.Contains("Toast \"RedeemSuccess\""));
+        Assert.Null(UiWebViewPlugin.Showing);
+
+        Press("buttonExchange");
+        RunUntil(() => UiWebViewPlugin.Page != null);
+        UiWebViewPlugin.Submit("code=ABC123");
+        RunUntil(() => UiWebViewPlugin.Page != null && UiWebViewPlugin.Page.StartsWith("70002"));
+        Assert.NotNull(UiWebViewPlugin.Showing);
         Assert.Equal(200, user.MCoin);
     }
 
@@ -105,6 +116,10 @@ public class RechargeTests : Harness
         RunUntil(() => UserManager.GetUser().playState == EMPlayState.EMPLAY_READY_START);
         room.imageRecharge.GetComponent<Button>().Press();
         RunUntil(() => ActiveScene == "RechargeScene" && Rows.Length == 4 && !Screen.Contains("== LoadingScene =="));
+        Press("buttonExchange");
+        RunUntil(() => UiWebViewPlugin.Page != null);
+        UiWebViewPlugin.Submit("code=GIFT300");
+        RunUntil(() => Screen.Contains("Toast \"RedeemSuccess\""));
         Press("buttonBack");
         RunUntil(() => ActiveScene == "RoomScene" && !Screen.Contains("== LoadingScene ==") && All<RoomViewController>().Length == 1);
         RunUntil(() => All<RoomViewController>()[0].buttonInCoin.gameObject.activeInHierarchy);

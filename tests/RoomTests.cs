@@ -83,6 +83,17 @@ public class RoomTests : Harness
         Tap(room.imageClaw);
         RunUntil(() => State == EMPlayState.EMPLAY_READY_START && room.buttonInCoin.interactable);
         Assert.False(room.resultHolder.activeSelf);
+
+        // Extra time from the retry window: recharge, come back and insert the coin.
+        Tap(room.imageRecharge);
+        RunUntil(() => ActiveScene == "RechargeScene" && !Screen.Contains("== LoadingScene =="));
+        Assert.True(RoomManager.GetRoom().countDownTimeStamp > DateTimeHelper.TimeStamp() + 20000);
+        Press("buttonBack");
+        RunUntil(() => ActiveScene == "RoomScene" && !Screen.Contains("== LoadingScene ==") && All<RoomViewController>().Length == 1);
+        room = All<RoomViewController>()[0];
+        RunUntil(() => room.buttonInCoin.gameObject.activeInHierarchy && room.buttonInCoin.interactable);
+        room.buttonInCoin.Press();
+        RunUntil(() => State == EMPlayState.EMPLAY_PLAYING);
     }
 
     [Fact]

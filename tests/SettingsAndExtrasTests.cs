@@ -23,13 +23,17 @@ public class SettingsAndExtrasTests : Harness
     public void SettingsMuteLinksGuestStartAndLogout()
     {
         OpenSettings();
+        AudioSource music = Find<AudioSource>("AudioSource(Clone)");
+        Assert.True(music.isPlaying);
         Press("buttonMusic");
         Assert.True(CacheHelper.GetBool("SoundStatus"));
         Assert.Equal(Settings.OffImage, Settings.imageSound.sprite);
         Assert.True(Settings.musicIconClose.gameObject.activeSelf);
+        Assert.False(music.isPlaying);
         Press("buttonMusic");
         Assert.False(CacheHelper.GetBool("SoundStatus"));
         Assert.Equal(Settings.OnImage, Settings.imageSound.sprite);
+        Assert.True(music.isPlaying);
 
         Press("buttonPrivacyPolicy");
         Assert.Equal("https://site.example/policy/", UiWebViewPlugin.Showing);

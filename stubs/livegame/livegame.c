@@ -249,7 +249,7 @@ static void handle(const char *cmd, struct reply *o, int *n)
         state = IDLE, due = 0, code = 0;
     else if (c == C_CANCEL_READY && state == READY)
         state = IDLE, due = 0, code = 0;
-    else if (c == C_DELAY && state == READY)
+    else if (c == C_DELAY && (state == READY || state == RESULT))
         due += 30000, code = 0, strcpy(d, "30");
     else if (c == C_START && (state == READY || state == RESULT)) {  // RESULT = replay window open
         state = PLAYING, due = 0, clawx = clawy = 0, code = 0;

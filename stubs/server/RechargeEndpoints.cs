@@ -90,10 +90,21 @@ public static class RechargeEndpoints
             return Reply.Login(user);
         });
 
-        // The redeem-code page, answering as its script does once the player has redeemed a code
-        // there: ServerData.RedeemCoins to the token's user.
+        // The redeem-code page: opened, it is the form for a code; the form posts back here. A seeded
+        // unused code (ServerData.RedeemCodes) credits its coins to the token's user once and answers
+        // with the callback the page's script sends; an unknown (70001) or used (70002) code is shown
+        // on the page, which stays open.
         app.MapGet("/redeem/index.html", (HttpContext context) =>
         {
+            lock (ServerData.Gate)
+            {
+                return ServerData.UserForToken(context.Request.Query["access_token"]) == null ? Reply.Error(401, 10007, "unauthorized") : RedeemForm("");
+            }
+        });
+
+        app.MapPost("/redeem/index.html", async (HttpContext context) =>
+        {
+            string code = context.Request.HasFormContentType ? (await context.Request.ReadFormAsync())["code"].ToString() : "";
             lock (ServerData.Gate)
             {
                 ServerUser user = ServerData.UserForToken(context.Request.Query["access_token"]);
@@ -101,9 +112,22 @@ public static class RechargeEndpoints
                 {
                     return Reply.Error(401, 10007, "unauthorized");
                 }
-                user.MCoin += ServerData.RedeemCoins;
-                return WebEndpoints.Page("mcRedeemCodeSuccessCb", new { status = 200, error_code = 0, message = "", m_coin = ServerData.RedeemCoins });
+                if (!ServerData.RedeemCodes.TryGetValue(code, out int coins))
+                {
+                    return RedeemForm("70001 This code does not exist.");
+                }
+                if (!ServerData.UsedRedeemCodes.Add(code))
+                {
+                    return RedeemForm("70002 This code has already been used.");
+                }
+                user.MCoin += coins;
+                return WebEndpoints.Page("mcRedeemCodeSuccessCb", new { status = 200, error_code = 0, message = "", m_coin = coins });
             }
         });
+    }
+
+    static IResult RedeemForm(string error)
+    {
+        return Results.Content("<html><body><p>" + error + "</p><form method=\"post\"><input name=\"code\"><button>Redeem</button></form></body></html>", "text/html");
     }
 }

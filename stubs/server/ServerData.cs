@@ -198,10 +198,12 @@ public static class ServerData
     public static List<ServerProduct> Products;
     public static List<ServerCategoryGroup> Groups;
 
-    // the MCoin shop: its packs, the store transactions already credited, the coins a redeem code gives
+    // the MCoin shop: its packs, the store transactions already credited, the redeem codes with their
+    // coins and those already used
     public static List<ServerPack> Packs;
     public static HashSet<string> UsedTransactions;
-    public static int RedeemCoins;
+    public static Dictionary<string, int> RedeemCodes;
+    public static HashSet<string> UsedRedeemCodes;
 
     // members and their logins
     // the XPT web pages: the account the player signs in with there, or an error, or the page's close
@@ -292,7 +294,8 @@ public static class ServerData
                 },
             };
             UsedTransactions = new HashSet<string>();
-            RedeemCoins = 100;
+            RedeemCodes = new Dictionary<string, int> { ["ABC123"] = 100, ["GIFT300"] = 300, ["WELCOME50"] = 50 };
+            UsedRedeemCodes = new HashSet<string>();
 
             TokenSeconds = 86400;
             NextUserId = 10001;

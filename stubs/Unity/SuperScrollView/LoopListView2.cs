@@ -131,11 +131,14 @@ namespace SuperScrollView
             return new Vector3(far ? start + size : start, bottom ? -item.CachedRectTransform.sizeDelta.y : 0);
         }
 
+        // As the asset does, every shown item is recycled and the items are asked for anew.
         public void MovePanelToItemIndex(int itemIndex, float offset)
         {
-            Offset = Start(itemIndex) - offset;
-            Clamp();
+            float target = Start(itemIndex) - offset;
+            foreach (LoopListViewItem2 item in shown.ToArray()) Recycle(item);
+            Offset = target;
             Fill();
+            Clamp();
         }
 
         public Vector3 GetPanelPosition() { return ScrollRect.content.localPosition; }

@@ -40,7 +40,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) Host.MoveToScene(go.transform.root.gameObject, Host.dontDestroyScene);
+            if (go != null && !go.template) Host.MoveToScene(go.transform.root.gameObject, Host.dontDestroyScene);   // a prefab asset stays one
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Host.Instantiate(original, null); }

@@ -87,6 +87,11 @@ namespace UnityEngine
             Action[] ops = sceneOps.ToArray();
             sceneOps.Clear();
             foreach (Action op in ops) Safe(op);
+            // A coroutine waiting on a load or unload resumes as it completes, before the new scene's Start.
+            foreach (Coroutine co in coroutines.ToArray())
+            {
+                if (!co.done && co.waiting is AsyncOperation && Ready(co, false)) Advance(co);
+            }
 
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
