@@ -1,8 +1,8 @@
 /*
  * Downloads images (product thumbnails, banners, prize pictures) as textures from a coroutine on a
- * persistent object and keeps the latest ones in a small url -> texture cache. SetAsyncImage puts
- * the picture on the target's RawImage (texture) or Image (sprite); when a list item is reused for
- * another url before the first one arrives, only the latest url is shown.
+ * persistent object. SetAsyncImage puts the picture on the target's RawImage (texture) or Image
+ * (sprite); when a list item is reused for another url before the first one arrives, only the
+ * latest url is shown.
  */
 using System;
 using System.Collections;
@@ -13,16 +13,6 @@ using UnityEngine.UI;
 
 public class AsyncImageDownLoadHelper : Singleton<AsyncImageDownLoadHelper>
 {
-    // 内存中最多缓存的图片数
-    private const int MAX_CACHE_COUNT = 64;
-
-    private readonly Dictionary<string, Texture2D> _textures = new Dictionary<string, Texture2D>();
-    private readonly Dictionary<string, Sprite> _sprites = new Dictionary<string, Sprite>();
-    private readonly List<string> _cacheOrder = new List<string>();
-
-    // 正在下载的url -> 等待结果的回调
-    private readonly Dictionary<string, List<Action<bool, Texture2D>>> _pending = new Dictionary<string, List<Action<bool, Texture2D>>>();
-
     // 每个目标最后一次要显示的url
     private readonly Dictionary<GameObject, string> _targetUrls = new Dictionary<GameObject, string>();
 
@@ -43,30 +33,11 @@ public class AsyncImageDownLoadHelper : Singleton<AsyncImageDownLoadHelper>
             return;
         }
         url = NormalizeUrl(url);
-
-        Texture2D cached;
-        if (_textures.TryGetValue(url, out cached) && cached != null)
-        {
-            if (done != null)
-            {
-                done(true, cached);
-            }
-            return;
-        }
-
         if (loading != null)
         {
             loading();
         }
-
-        List<Action<bool, Texture2D>> waiting;
-        if (_pending.TryGetValue(url, out waiting))
-        {
-            waiting.Add(done);
-            return;
-        }
-        _pending[url] = new List<Action<bool, Texture2D>> { done };
-        StartCoroutine(Download(url));
+        StartCoroutine(Download(url, done));
     }
 
     public void SetAsyncImage(string url, GameObject target)
@@ -93,12 +64,12 @@ public class AsyncImageDownLoadHelper : Singleton<AsyncImageDownLoadHelper>
             _targetUrls.Remove(target);
             if (success && target != null)
             {
-                ApplyTexture(fullUrl, texture, target);
+                ApplyTexture(texture, target);
             }
         });
     }
 
-    private IEnumerator Download(string url)
+    private IEnumerator Download(string url, Action<bool, Texture2D> done)
     {
         UnityWebRequest request = null;
         try
@@ -134,27 +105,13 @@ public class AsyncImageDownLoadHelper : Singleton<AsyncImageDownLoadHelper>
             request.Dispose();
         }
 
-        bool success = texture != null;
-        if (success)
+        if (done != null)
         {
-            AddToCache(url, texture);
-        }
-
-        List<Action<bool, Texture2D>> waiting;
-        if (_pending.TryGetValue(url, out waiting))
-        {
-            _pending.Remove(url);
-            foreach (Action<bool, Texture2D> callback in waiting)
-            {
-                if (callback != null)
-                {
-                    callback(success, texture);
-                }
-            }
+            done(texture != null, texture);
         }
     }
 
-    private void ApplyTexture(string url, Texture2D texture, GameObject target)
+    private void ApplyTexture(Texture2D texture, GameObject target)
     {
         RawImage rawImage = target.GetComponent<RawImage>();
         if (rawImage != null)
@@ -165,47 +122,7 @@ public class AsyncImageDownLoadHelper : Singleton<AsyncImageDownLoadHelper>
         Image image = target.GetComponent<Image>();
         if (image != null)
         {
-            image.sprite = GetSprite(url, texture);
-            return;
-        }
-        // 目标上没有图片组件时补一个 RawImage
-        rawImage = target.AddComponent<RawImage>();
-        if (rawImage != null)
-        {
-            rawImage.texture = texture;
-        }
-    }
-
-    private Sprite GetSprite(string url, Texture2D texture)
-    {
-        Sprite sprite;
-        if (_sprites.TryGetValue(url, out sprite) && sprite != null)
-        {
-            return sprite;
-        }
-        sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-        if (_textures.ContainsKey(url))
-        {
-            _sprites[url] = sprite;
-        }
-        return sprite;
-    }
-
-    private void AddToCache(string url, Texture2D texture)
-    {
-        if (!_textures.ContainsKey(url))
-        {
-            _cacheOrder.Add(url);
-        }
-        _textures[url] = texture;
-        _sprites.Remove(url);
-        // Oldest out first; a texture still on screen stays where it is.
-        while (_cacheOrder.Count > MAX_CACHE_COUNT)
-        {
-            string oldest = _cacheOrder[0];
-            _cacheOrder.RemoveAt(0);
-            _textures.Remove(oldest);
-            _sprites.Remove(oldest);
+            image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
     }
 

@@ -46,7 +46,8 @@ public class RechargeTests : Harness
         Assert.Equal(new[] { "100", "220", "600", "1500" }, Rows.Select(r => r.rechargeNameNum.text));
         Assert.Equal("200", Pack("220").rechargeNum1.text);
         Assert.Equal("20", Pack("220").rechargeNum2.text);
-        Assert.True(Pack("1500").buyButtonLimit.gameObject.activeInHierarchy || Pack("1500").buyButton.gameObject.activeInHierarchy);
+        Assert.True(Pack("1500").buyButtonLimit.gameObject.activeInHierarchy);
+        Assert.False(Pack("1500").buyButton.gameObject.activeInHierarchy);
     }
 
     [Fact]

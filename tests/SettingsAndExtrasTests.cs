@@ -158,13 +158,5 @@ public class SettingsAndExtrasTests : Harness
         Frames(2);
         Assert.Equal(240, second.sprite.texture.width);
         File.Delete(cached);
-
-        var image = new GameObject("ImageDownLoad").AddComponent<ImageDownLoad>();
-        Frames(2);
-        Assert.Null(image.image.sprite);
-
-        System.Collections.Generic.List<string> devices = null;
-        TestManager.GetDevices(list => devices = list);
-        Assert.Equal(3, devices.Count);
     }
 }

@@ -445,18 +445,6 @@ public static class ServerData
         }
     }
 
-    // Makes an access token expired (its refresh token still works).
-    public static void ExpireAccessToken(string accessToken)
-    {
-        lock (Gate)
-        {
-            if (SessionsByAccess.TryGetValue(accessToken, out ServerSession session))
-            {
-                session.Expires = DateTime.UtcNow.AddSeconds(-1);
-            }
-        }
-    }
-
     // Drops the login behind a refresh token, so refreshing it is refused.
     public static void ExpireRefreshToken(string refreshToken)
     {
