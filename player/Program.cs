@@ -4,7 +4,8 @@
 // whenever Enter is pressed; a line naming a button or toggle (or its label) presses it,
 // "name=text" types into an input, "drag name dx dy" drags a list, "hold name dx dy" and
 // "release name" hold a joystick, "link url" opens a deep link, "back" closes a web view,
-// "submit name=value ..." sends the web view's form, "scene name" loads a scene the game does not reach by itself (BraintreeScene).
+// "submit name=value ..." sends the web view's form, "scene name" loads a scene the game does not
+// reach by itself (BraintreeScene).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

@@ -95,12 +95,7 @@ public static class RechargeEndpoints
         // with the callback the page's script sends; an unknown (70001) or used (70002) code is shown
         // on the page, which stays open.
         app.MapGet("/redeem/index.html", (HttpContext context) =>
-        {
-            lock (ServerData.Gate)
-            {
-                return ServerData.UserForToken(context.Request.Query["access_token"]) == null ? Reply.Error(401, 10007, "unauthorized") : RedeemForm("");
-            }
-        });
+            ServerData.UserForToken(context.Request.Query["access_token"]) == null ? Reply.Error(401, 10007, "unauthorized") : RedeemForm(""));
 
         app.MapPost("/redeem/index.html", async (HttpContext context) =>
         {
