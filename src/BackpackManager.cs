@@ -68,7 +68,7 @@ public class BackpackManager
         Dictionary<long, long> deadlines = new Dictionary<long, long>();
         foreach (BackpackProduct product in GetBackpacks())
         {
-            deadlines.Add(product.productId, product.deadline);
+            deadlines[product.productId] = product.deadline;
         }
         LocalNotificationController.Instance.AddProductDeadline(deadlines);
     }
@@ -77,14 +77,22 @@ public class BackpackManager
     {
         pageIndex = 1;
         GetBackpackList(type, loadingAction, completeAction, false);
-        AddProductDeadlineNotification();
     }
 
     public static void LoadMoreDatas(EMBackPackType type, Action loadingAction, Action<bool, string> completeAction)
     {
         pageIndex++;
-        GetBackpackList(type, loadingAction, completeAction, true);
-        AddProductDeadlineNotification();
+        GetBackpackList(type, loadingAction, (success, error) =>
+        {
+            if (!success)
+            {
+                pageIndex--;
+            }
+            if (completeAction != null)
+            {
+                completeAction(success, error);
+            }
+        }, true);
     }
 
     /// <summary>
@@ -126,7 +134,7 @@ public class BackpackManager
                 APIManager.GetHttp<GetBackpackResponse>(url, null,
                 (response) =>
                 {
-                    if (!isLoadMore)
+                    if (!isLoadMore && (response == null || response.errCode == 0))
                     {
                         GetBackpacks().Clear();
                     }
@@ -164,6 +172,7 @@ public class BackpackManager
                             }
                         }
                     }
+                    AddProductDeadlineNotification();
                     if (completeAction != null)
                     {
                         completeAction(true, string.Empty);
@@ -212,6 +221,14 @@ public class BackpackManager
                 {
                     if (response != null)
                     {
+                        if (response.errCode != 0)
+                        {
+                            if (completeAction != null)
+                            {
+                                completeAction(false, Localizable.GetErrorString(Localizable.DefineErrorCode(response.errCode)));
+                            }
+                            return;
+                        }
                         if (response.data != null)
                         {
                             backpackProductDetail.name = response.data.productName;

@@ -435,7 +435,7 @@ public class BackpackViewController : BaseViewController
         {
             return;
         }
-        LoopListViewItem2 lastItem = mLoopListView.GetShownItemByItemIndex(backpackList.Count);
+        LoopListViewItem2 lastItem = mLoopListView.GetShownItemByItemIndex(backpackList.Count + 1);
         if (null == lastItem)
         {
             return;
@@ -624,6 +624,11 @@ public class BackpackViewController : BaseViewController
         }, (bool success, string errorInfo) =>
         {
             TipManager.Instance().DismissLoading();
+            if (!success)
+            {
+                TipManager.Instance().showTip(errorInfo);
+                return;
+            }
             ItemDetailsPopUpView view = Singleton<PopupController>.Instance.OpenPopup(PopupController.PopupType.ItemDetailsPopUp) as ItemDetailsPopUpView;
             view.backpackProductDetail = BackpackManager.backpackProductDetail;
         });

@@ -92,6 +92,10 @@ public class ShippingOrderDetailsPopUpView : PopupView
 
     void ShowShippingItemListRemark()
     {
+        foreach (Transform child in mainScrollView.content)
+        {
+            Destroy(child.gameObject);
+        }
         mainScrollView.content.DetachChildren();
         GameObject obj = (GameObject)Resources.Load("Prefabs/ShippingOrderListItemRemark", typeof(GameObject));
         GameObject objInstance = (GameObject)GameObject.Instantiate(obj, mainScrollView.content);
@@ -100,6 +104,10 @@ public class ShippingOrderDetailsPopUpView : PopupView
 
     void ShowShippingItemList()
     {
+        foreach (Transform child in mainScrollView.content)
+        {
+            Destroy(child.gameObject);
+        }
         mainScrollView.content.DetachChildren();
         finalListAmount.Clear();
 

@@ -29,6 +29,11 @@ public class ShippingOrderItem : MonoBehaviour
             (bool success, string errorInfo) =>
             {
                 TipManager.Instance().DismissLoading();
+                if (!success)
+                {
+                    TipManager.Instance().showTip(errorInfo);
+                    return;
+                }
 
                 ShippingOrderDetailsPopUpView detailsPopUp = Singleton<PopupController>.Instance.OpenPopup(PopupController.PopupType.ShippingOrderDetailsPopUp) as ShippingOrderDetailsPopUpView;
                 detailsPopUp.shippingOrderDetails = ShippingOrderManager.shippingOrderDetails;

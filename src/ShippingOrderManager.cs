@@ -62,7 +62,17 @@ public class ShippingOrderManager
     public static void LoadMoreDatas(Action loadingAction, Action<bool, string> completeAction)
     {
         pageIndex +=1;
-        GetShippingOrderList(loadingAction, completeAction, true);
+        GetShippingOrderList(loadingAction, (bool success, string err) =>
+        {
+            if (!success)
+            {
+                pageIndex -= 1;
+            }
+            if (null != completeAction)
+            {
+                completeAction(success, err);
+            }
+        }, true);
     }
 
     /// <summary>
@@ -86,7 +96,7 @@ public class ShippingOrderManager
                 
                     (GetShippingOrderResponse response) =>
                     {
-                        if(!isLoadMore)
+                        if(!isLoadMore && (null == response || response.errCode == 0))
                         {
                             GetShippingOrder().Clear();
                         }
@@ -167,6 +177,14 @@ public class ShippingOrderManager
 
                     (GetShippingOrderDetailsResponse response) =>
                     {
+                        if (response != null && response.errCode != 0)
+                        {
+                            if (null != completeAction)
+                            {
+                                completeAction(false, Localizable.GetErrorString(Localizable.DefineErrorCode(response.errCode)));
+                            }
+                            return;
+                        }
                         if (response != null && response.data != null)
                         {
                             shippingOrderDetails.id = response.data.id;
@@ -175,9 +193,9 @@ public class ShippingOrderManager
                             shippingOrderDetails.type = response.data.type;
                             shippingOrderDetails.orderNo = response.data.orderNo;
                             shippingOrderDetails.remark = response.data.remark;
+                            ShippingOrderDetails.GetOrderItems().Clear();
                             if (response.data.orderItems != null && response.data.orderItems.Count > 0)
                             {
-                                ShippingOrderDetails.GetOrderItems().Clear();
                                 foreach (var detail in response.data.orderItems)
                                 {
                                     OrderItems model = new OrderItems();

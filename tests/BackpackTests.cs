@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,10 +46,23 @@ public class BackpackTests : Harness
     [Fact]
     public void TabsListTheBagRowsAreCheckedUpToTenAndDetailed()
     {
-        ServerUser user = OpenBag(false, u => u.Bag.InsertRange(0, Enumerable.Range(1, 8).Select(i => new ServerPrize
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        ServerUser user;
+        try
         {
-            ProductId = 7000 + i, ProductNo = "EX" + i, Name = "Extra " + i, RecyclePrice = 5, CreateTime = u.Bag[0].CreateTime, Deadline = u.Bag[0].Deadline,
-        })));
+            user = OpenBag(false, u => u.Bag.InsertRange(0, Enumerable.Range(1, 8).Select(i => new ServerPrize
+            {
+                ProductId = 7000 + i, ProductNo = "EX" + i, Name = "Extra " + i, RecyclePrice = 5, CreateTime = u.Bag[0].CreateTime, Deadline = u.Bag[0].Deadline,
+            })));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        // The deadline reminders come from the page the server sent.
+        Assert.Contains("[notification] #7001 at", log.ToString());
         Assert.Equal("16", bag.packNumber.text);
         Assert.Equal(10, Rows.Length);
         BackpackItem first = Row("Figure space #1");
@@ -74,6 +88,11 @@ public class BackpackTests : Harness
         Assert.Equal("ItemGetSourceFromPlay", detail.textSource.text);
         Assert.Equal(DateTimeHelper.GetDate(user.Bag[11].CreateTime).ToString("yyyy-MM-dd HH:mm:ss"), detail.textTime.text);
         Press("ButtonConfirm");
+        // A prize gone from the server: its error shows, not the last prize's details.
+        user.Bag.RemoveAll(p => p.Name == "Gadget space #5");
+        Row("Gadget space #5").buttonDetail.Press();
+        RunUntil(() => Screen.Contains("Toast \"serverErrorCode_10000\""));
+        Assert.Empty(All<ItemDetailsPopUpView>());
 
         Tab(bag.buttonPostal, 10);
         test panels = bag.GetComponent<test>();
@@ -178,20 +197,56 @@ public class BackpackTests : Harness
     public void ShippingOrdersAreListedAndDetailed()
     {
         ServerUser user = SignedIn();
+        ServerData.NewOrder(user, "Lin", "0912", "lin@example.com", "1 Harbour Rd", ServerData.Ms(DateTime.UtcNow));
         Home();
         Go(SceneState.SHIPPING_ORDER_SCENE);
-        RunUntil(() => All<ShippingOrderItem>().Length == 2);
+        RunUntil(() => All<ShippingOrderItem>().Length == 3);
         ShippingOrderItem[] rows = All<ShippingOrderItem>();
         Assert.Equal(user.Orders.Select(o => o.OrderNo).Reverse(), rows.Select(r => r.orderNo.text));
-        Assert.Equal(new[] { "ShippingOrderCancel", "ShippingOrderSent" }, rows.Select(r => r.type.text));
-        rows[1].GetComponent<Button>().Press();
+        Assert.Equal(new[] { "ShippingOrderProcessing", "ShippingOrderCancel", "ShippingOrderSent" }, rows.Select(r => r.type.text));
+        rows[2].GetComponent<Button>().Press();
         RunUntil(() => All<ShippingOrderDetailsPopUpView>().Length == 1 && All<ShippingOrderListItem>().Length == 2);
         ShippingOrderDetailsPopUpView popup = All<ShippingOrderDetailsPopUpView>()[0];
         Assert.Equal(user.Orders[0].OrderNo, popup.orderId.text);
         Assert.Equal("ShippingOrderSent", popup.status.text);
         Press("RemarkTab");
-        RunUntil(() => All<ShippingOrderListItemRemark>().Length == 1);
+        RunUntil(() => All<ShippingOrderListItemRemark>().Length == 1 && All<ShippingOrderListItem>().Length == 0);
         Assert.Equal("Delivered by courier", All<ShippingOrderListItemRemark>()[0].remarkText.text);
+        Press("ItemsTab");
+        RunUntil(() => All<ShippingOrderListItem>().Length == 2 && All<ShippingOrderListItemRemark>().Length == 0);
+
+        // An order without items shows none of the last order's; one gone from the server shows its error.
+        Press("ButtonConfirm");
+        RunUntil(() => All<ShippingOrderDetailsPopUpView>().Length == 0);
+        rows[0].GetComponent<Button>().Press();
+        RunUntil(() => All<ShippingOrderDetailsPopUpView>().Length == 1 && All<ShippingOrderDetailsPopUpView>()[0].orderId.text == user.Orders[2].OrderNo);
+        Assert.Empty(All<ShippingOrderListItem>());
+        Press("ButtonConfirm");
+        RunUntil(() => All<ShippingOrderDetailsPopUpView>().Length == 0);
+        user.Orders.RemoveAt(1);
+        rows[1].GetComponent<Button>().Press();
+        RunUntil(() => Screen.Contains("Toast \"serverErrorCode_10000\""));
+        Assert.Empty(All<ShippingOrderDetailsPopUpView>());
+
+        // A failed next page is asked for again, not skipped.
+        for (int i = 0; i < 9; i++)
+        {
+            ServerData.NewOrder(user, "Lin", "0912", "lin@example.com", "1 Harbour Rd", ServerData.Ms(DateTime.UtcNow));
+        }
+        Host.Drag(GameObject.Find("mLoopListView"), new Vector2(0, -300));
+        RunUntil(() => All<ShippingOrderItem>().Length == 10 && !Screen.Contains("Toast"));
+        ShippingOrderManager.pageSize = 0;
+        try
+        {
+            Host.Drag(GameObject.Find("mLoopListView"), new Vector2(0, 3000));
+            RunUntil(() => Screen.Contains("Toast \"serverErrorCode_10000\""));
+        }
+        finally
+        {
+            ShippingOrderManager.pageSize = 10;
+        }
+        Host.Drag(GameObject.Find("mLoopListView"), new Vector2(0, 3000));
+        RunUntil(() => All<ShippingOrderItem>().Length == 11);
     }
 
     [Fact]

@@ -57,6 +57,7 @@ public abstract class Harness : IDisposable
         ProductManager.maxPrice = 9999;
         ProductManager.defaultOffsetY = 0;
         BookmarkManager.GetBookmarkProduct().Clear();
+        BackpackManager.GetBackpacks().Clear();
         UserManager.addressIndex = -1;
         UnityEngine.Purchasing.Store.Approve = null;
         RoomManager.Clean();
