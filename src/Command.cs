@@ -56,6 +56,11 @@ public class QuitCommand : BaseCommand
         _sendData = string.Empty;
         name = "QUIT";
     }
+
+    public QuitCommand(int errorCode, string data)
+    {
+        this.errorCode = errorCode;
+    }
 }
 
 public class SyncTimeCommand : BaseCommand

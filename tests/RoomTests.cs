@@ -227,6 +227,7 @@ public class RoomTests : Harness
         Assert.Equal(0, stats.reserversFront);
         Assert.Equal(5000000000L, new UserAccessAmountCommand(0, "5000000000").coin);
         Assert.Null(CommandsHandler.GetCommand("CONTROL_DEVICE_ACK", "", 0));
+        Assert.IsType<QuitCommand>(CommandsHandler.GetCommand("QUIT", "", 0));
         Assert.Equal(1, CommandsHandler.GetCommand("WIN_PRIZE_ACK", "", 1).errorCode);
     }
 
