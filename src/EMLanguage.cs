@@ -82,8 +82,8 @@ public enum EMLanguage
     
     [StringValue("SUCCESS")]         successContext = 35, 
     [StringValue("GroupPrizeError")] groupPriceError = 36, 
-    [StringValue("GroupPrizeMaxError")] groupPriceMinError = 37, 
-    [StringValue("GroupPrizeMinError")] groupPriceMaxError = 38, 
+    [StringValue("GroupPrizeMinError")] groupPriceMinError = 37, 
+    [StringValue("GroupPrizeMaxError")] groupPriceMaxError = 38, 
     
     /// <summary>
     /// 39 and 40 label backpack items that are waiting for review or have failed it.

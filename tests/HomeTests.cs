@@ -66,6 +66,8 @@ public class HomeTests : Harness
         Check("Plush");
         Check("Space");
         GroupPriceFliterItem price = All<GroupPriceFliterItem>()[0];
+        price.inputMinPrice.Type("-1");
+        RunUntil(() => Screen.Contains("Toast \"GroupPrizeMinError\""));
         price.inputMinPrice.Type("100");
         price.inputMaxPrice.Type("50");
         Assert.Equal("9999", price.inputMaxPrice.text);
