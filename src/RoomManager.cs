@@ -57,11 +57,11 @@ public class RoomManager
             // 创建协议类
             QuitCommand command = new QuitCommand();
             APIManager.SendCommand(command);
-        }
 
-        // 玩家状态
-        UserManager.GetUser().playState = EMPlayState.EMPLAY_CONNECTING;
-        GetRoom().isConnected = false;
+            // 玩家状态
+            UserManager.GetUser().playState = EMPlayState.EMPLAY_CONNECTING;
+            GetRoom().isConnected = false;
+        }
 
         return checkError;
     }

@@ -243,5 +243,8 @@ public class RoomTests : Harness
         Assert.Equal(EMErrorCode.VIDEO_CONNECT_ERROR, checks.CheckCanStartGame(EMPlayState.EMPLAY_READY_START, 100, 0));
         UserManager.GetUser().playState = EMPlayState.EMPLAY_PLAYING;
         Assert.Equal(EMErrorCode.USER_PLAYING, checks.CheckCanLeaveRoom());
+        RoomManager.GetRoom().isConnected = true;
+        Assert.Equal(EMErrorCode.USER_PLAYING, RoomManager.DisConnect());
+        Assert.True(RoomManager.GetRoom().isConnected && State == EMPlayState.EMPLAY_PLAYING);
     }
 }
