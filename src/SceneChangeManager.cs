@@ -99,7 +99,7 @@ public class SceneChangeManager : Singleton<SceneChangeManager>
         {
             ReloadScene();
         }
-        else
+        else if (_loading == null && _currentState == State.LOADING_END)
         {
             _sceneList.Add(sceneState);
 
@@ -111,7 +111,7 @@ public class SceneChangeManager : Singleton<SceneChangeManager>
 
     public void BackScene()
     {
-        if (_sceneList.Count > 0)
+        if (_sceneList.Count > 0 && _loading == null && _currentState == State.LOADING_END)
         {
             bool isRoom = (currentSceneState == SceneState.ROOM_SCENE || lastSceneState == SceneState.ROOM_SCENE);
 

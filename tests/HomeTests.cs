@@ -173,6 +173,12 @@ public class HomeTests : Harness
     {
         Home();
         Press("ButtonSetting");
+        // A change or a back while Setting still loads is refused and leaves the history as it is.
+        SceneChangeManager scenes = Singleton<SceneChangeManager>.Instance;
+        scenes.ChangeScene(SceneState.MAIL_SCENE);
+        Assert.Equal(SceneState.SETTING_SCENE, scenes.currentSceneState);
+        scenes.BackScene();
+        Assert.Equal(SceneState.SETTING_SCENE, scenes.currentSceneState);
         RunUntil(() => ActiveScene == "SettingScene");
         BackHome();
         Press("ButtonBag");
