@@ -70,9 +70,12 @@ public class VersionHelper
             List<string> serList = ConvertHelper.StrToList(serverVersion, '.');
             List<string> locList = ConvertHelper.StrToList(localVersion, '.');
             int serNum = 0, locNum = 0;
-            for (int i = 0; i < locList.Count; i++)
+            for (int i = 0; i < locList.Count || i < serList.Count; i++)
             {
-                int.TryParse(locList[i], out locNum);
+                if (locList.Count > i)
+                {
+                    int.TryParse(locList[i], out locNum);
+                }
                 if (serList.Count > i)
                 {
                     int.TryParse(serList[i], out serNum);

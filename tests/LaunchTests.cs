@@ -15,8 +15,11 @@ public class LaunchTests : Harness
     public void NormalServerLogsInAndGoesHomeAfterTheSplash()
     {
         ServerData.PartnerLink = "https://www.app-site.example/app?partnerId=P100";
+        ServerData.AppVersionReview = "1.0.0.1";
+        ServerData.AvrCustomMode = 1;
         Launch();
         RunUntil(() => ActiveScene == "HomeScene");
+        Assert.False(VersionHelper.hiddenMode);
         Assert.True(Time.time >= 3f, "home was asked for before the 3 s splash");
         Assert.Equal(3, BannerManager.GetBanner().Count);
         Assert.Equal("P100", ProductManager.partnerId);
