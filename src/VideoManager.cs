@@ -18,9 +18,11 @@ public class VideoManager
 
     public static void ResetVideo()
     {
+        Action<int, int> opened = actionVideoOpened;
+        Action<IntPtr, int> received = actionYUVReceived;
         CloseVideo();
         System.Threading.Thread.Sleep(200);
-        OpenVideo(RoomManager.GetRoom().bean.deviceNo, actionVideoOpened, actionYUVReceived);
+        OpenVideo(RoomManager.GetRoom().bean.deviceNo, opened, received);
     }
 
     public static void OpenVideo(string deviceNumber, Action<int, int> actionOpened, Action<IntPtr, int> actionReceived)

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using LiveGameSDK.Protocol;
 using SuperScrollView;
 using UnityEngine;
@@ -50,6 +51,12 @@ public class RoomTests : Harness
         {
             LiveGameService.videoFrameReceivedCallback -= frame;
         }
+
+        // A reset reopens the stream into the same view.
+        VideoManager.ResetVideo();
+        Frames(1);
+        string shown = Regex.Match(Screen, @"_YTexture 160x120, \d+ frames").Value;
+        RunUntil(() => !Screen.Contains(shown));
     }
 
     [Fact]
