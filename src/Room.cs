@@ -383,11 +383,11 @@ public class Room
 
     public void DeviceStatisticsCallback(int viewerNum, int reserverNum, bool state, int reserversFrontNum)
     {
+        viewer = viewerNum;
+        reserver = reserverNum;
+        reserverFront = reserversFrontNum;
         if (deviceStatisticsCallback != null)
         {
-            viewer = viewerNum;
-            reserver = reserverNum;
-            reserverFront = reserversFrontNum;
             deviceStatisticsCallback(viewerNum, reserverNum, state, reserversFrontNum);
         }
     }

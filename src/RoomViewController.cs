@@ -381,7 +381,10 @@ public class RoomViewController : MonoBehaviour
                 case EMPlayState.EMPLAY_READY_START:
                     timeObject.SetActive(true);
                     UpdateReadyStartCountDownTime(seconds);
-                    UpdateResultPlayAgainCountDownTime(seconds);
+                    if (UserManager.GetUser().playState == EMPlayState.EMPLAY_READY_START)
+                    {
+                        UpdateResultPlayAgainCountDownTime(seconds);
+                    }
                     inCoinTime = seconds;
                     break;
                 case EMPlayState.EMPLAY_PLAYING:

@@ -150,6 +150,9 @@ public class VideoViewController : MonoBehaviour
         dataV = new byte[Width * Height / 4];
 
         UnityThread.ThreadCenter.QueueOnMainThread(() => {
+            Destroy(texY);
+            Destroy(texU);
+            Destroy(texV);
             texY = new Texture2D(Width, Height, TextureFormat.Alpha8, false, true);
             texU = new Texture2D(Width / 2, Height / 2, TextureFormat.Alpha8, false, true);
             texV = new Texture2D(Width / 2, Height / 2, TextureFormat.Alpha8, false, true);
