@@ -56,6 +56,10 @@ public class APIManager
                 else
                 {
                     LogHelper.Info("数据或方法为空");
+                    if (responseAction != null)
+                    {
+                        responseAction(false, null);
+                    }
                 }
             }
             else

@@ -47,7 +47,7 @@ public class AppAdapter : BaseAdapter
     {
         // When the main-thread dispatcher is ready, the command is queued so its handler runs on
         // the main thread. Otherwise it runs at once on the calling thread, and any exception it
-        // throws is discarded.
+        // throws is logged.
         if (UnityThread.ThreadCenter.initialized)
         {
             UnityThread.ThreadCenter.QueueOnMainThread(() => { CommandsHandler.CommandInvoke(command); });
@@ -58,8 +58,9 @@ public class AppAdapter : BaseAdapter
             {
                 CommandsHandler.CommandInvoke(command);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogHelper.Error(string.Format("CommandInvoke error:{0}", e.ToString()));
             }
         }
     }

@@ -79,6 +79,7 @@ public class WebCacheImage : Image
 			/// 应用图片
 			image.sprite = changeSprite;
 		}
+		www.Dispose();
 	}
 
 	/// <summary>
@@ -90,6 +91,7 @@ public class WebCacheImage : Image
 		WWW www = new WWW(filePath);
 		yield return www;
 		Texture2D texture = www.texture;
+		www.Dispose();
 		Sprite m_sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
 
 		image.sprite = m_sprite;

@@ -188,7 +188,7 @@ namespace UnityEngine
     using UnityEngine.Networking;
 
     // The old download object: a web address through UnityWebRequest, or a file:// path read at once.
-    public class WWW : UnityWebRequestAsyncOperation
+    public class WWW : UnityWebRequestAsyncOperation, IDisposable
     {
         readonly byte[] fileBytes;
         readonly string fileError;
@@ -225,5 +225,6 @@ namespace UnityEngine
         }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+        public void Dispose() { webRequest?.Dispose(); }
     }
 }
