@@ -66,6 +66,8 @@ public class HomeTests : Harness
         Check("Plush");
         Check("Space");
         GroupPriceFliterItem price = All<GroupPriceFliterItem>()[0];
+        price.inputMinPrice.Type("-1");
+        RunUntil(() => Screen.Contains("Toast \"GroupPrizeMinError\""));
         price.inputMinPrice.Type("100");
         price.inputMaxPrice.Type("50");
         Assert.Equal("9999", price.inputMaxPrice.text);
@@ -171,6 +173,12 @@ public class HomeTests : Harness
     {
         Home();
         Press("ButtonSetting");
+        // A change or a back while Setting still loads is refused and leaves the history as it is.
+        SceneChangeManager scenes = Singleton<SceneChangeManager>.Instance;
+        scenes.ChangeScene(SceneState.MAIL_SCENE);
+        Assert.Equal(SceneState.SETTING_SCENE, scenes.currentSceneState);
+        scenes.BackScene();
+        Assert.Equal(SceneState.SETTING_SCENE, scenes.currentSceneState);
         RunUntil(() => ActiveScene == "SettingScene");
         BackHome();
         Press("ButtonBag");

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using LiveGameSDK.Protocol;
 using SuperScrollView;
 using UnityEngine;
@@ -50,6 +51,12 @@ public class RoomTests : Harness
         {
             LiveGameService.videoFrameReceivedCallback -= frame;
         }
+
+        // A reset reopens the stream into the same view.
+        VideoManager.ResetVideo();
+        Frames(1);
+        string shown = Regex.Match(Screen, @"_YTexture 160x120, \d+ frames").Value;
+        RunUntil(() => !Screen.Contains(shown));
     }
 
     [Fact]
@@ -227,6 +234,7 @@ public class RoomTests : Harness
         Assert.Equal(0, stats.reserversFront);
         Assert.Equal(5000000000L, new UserAccessAmountCommand(0, "5000000000").coin);
         Assert.Null(CommandsHandler.GetCommand("CONTROL_DEVICE_ACK", "", 0));
+        Assert.IsType<QuitCommand>(CommandsHandler.GetCommand("QUIT", "", 0));
         Assert.Equal(1, CommandsHandler.GetCommand("WIN_PRIZE_ACK", "", 1).errorCode);
     }
 
@@ -242,5 +250,8 @@ public class RoomTests : Harness
         Assert.Equal(EMErrorCode.VIDEO_CONNECT_ERROR, checks.CheckCanStartGame(EMPlayState.EMPLAY_READY_START, 100, 0));
         UserManager.GetUser().playState = EMPlayState.EMPLAY_PLAYING;
         Assert.Equal(EMErrorCode.USER_PLAYING, checks.CheckCanLeaveRoom());
+        RoomManager.GetRoom().isConnected = true;
+        Assert.Equal(EMErrorCode.USER_PLAYING, RoomManager.DisConnect());
+        Assert.True(RoomManager.GetRoom().isConnected && State == EMPlayState.EMPLAY_PLAYING);
     }
 }
