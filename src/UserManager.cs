@@ -468,6 +468,10 @@ public class UserManager
                         }
                     });
                 }
+                else if (completeAction != null)
+                {
+                    completeAction(false, errorCode);
+                }
             }
             else
             {

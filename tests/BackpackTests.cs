@@ -159,8 +159,9 @@ public class BackpackTests : Harness
         AddressDetailViewController detail = All<AddressDetailViewController>()[0];
         detail.inputName.Type("Lin");
         detail.inputPhone.Type("0912");
+        UserManager.GetUser().timestamp = DateTimeHelper.TimeStamp() - 86400000d; // the token is refreshed first
         Press("buttonConfirm");
-        RunUntil(() => Screen.Contains("Toast \"errorCode_address_email_is_empty\""));
+        RunUntil(() => Screen.Contains("Toast \"errorCode_address_email_is_empty\"") && !Screen.Contains("Loading"));
         detail.inputEmail.Type("lin@example.com");
         detail.inputAddress.Type("1 Harbour Rd");
         Press("buttonConfirm");
