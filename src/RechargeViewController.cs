@@ -494,6 +494,7 @@ public class RechargeViewController : BaseViewController
 		string productName = (!string.IsNullOrEmpty(this.product.productName)) ? product.productName : "No Product Name";
 		Singleton<GoogleAnalyticsController>.Instance.LogItem(userId,productName,product.productId.ToString(),product.packId.ToString(), product.currencyPrice,number, product.currencyType);
 		product = null;
+		purchaseAmount = 0;
 	}
 	public void ShowFailed()
 	{
