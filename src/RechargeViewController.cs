@@ -463,6 +463,8 @@ public class RechargeViewController : BaseViewController
 				if (rechargeProduct.storeInfo == productId)
 				{
 					purchaseAmount = (rechargeProduct.mCoin + rechargeProduct.mCoinBonus);
+					product = rechargeProduct;
+					currency = (float)rechargeProduct.currencyPrice;
 				}
 			}
 		}

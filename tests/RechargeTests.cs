@@ -71,6 +71,13 @@ public class RechargeTests : Harness
         RunUntil(() => Open("BuyAndRecycleSuccessPopUpView") && UserManager.GetUser().mCoin == 320);
         Assert.Equal("220", All<BuyAndRecycleSuccessPopUpView>()[0].textAmount.text);
         Assert.Equal(320, user.MCoin);
+
+        // A purchase the store hands over with no tap (one left pending) shows its own pack.
+        RunUntil(() => !Screen.Contains("Toast"));
+        Store.Approve = product => Receipt("GPA.1003", product.definition.storeSpecificId);
+        Singleton<UnityIAPManager>.Instance.PurchaseProduct("com.claw.coins500");
+        RunUntil(() => UserManager.GetUser().mCoin == 920 && Screen.Contains("Toast \"RechargeSuccess\""));
+        Assert.Contains("textAmount \"600\"", Screen);
     }
 
     [Fact]
