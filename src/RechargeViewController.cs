@@ -311,6 +311,7 @@ public class RechargeViewController : BaseViewController
 		if(mLoadingTipStatus == LoadingTipStatus.WaitLoad)
 		{
 			mLoadingTipStatus = LoadingTipStatus.Loaded;
+			mDataLoadedTipShowLeftTime = 0.7f;
 			LoopListViewItem2 item  = mLoopListView.GetShownItemByItemIndex(0);
 			mLoopListView.SetListItemCount(productList.Count+1, false);
 			UpdateRefreshTip(item);
