@@ -450,13 +450,13 @@ public class UserManager
                     APIManager.PostHttp<BaseResponse>(url, null, request.ToJson(),
                     (response) =>
                     {
+                        if (GetUser().addresses != null && GetUser().addresses.Count > address.addressId)
+                        {
+                            GetUser().addresses.RemoveAt(address.addressId);
+                        }
+                        GetUser().addresses.Insert(address.addressId, address);
                         if (completeAction != null)
                         {
-                            if (GetUser().addresses != null && GetUser().addresses.Count > address.addressId)
-                            {
-                                GetUser().addresses.RemoveAt(address.addressId);
-                            }
-                            GetUser().addresses.Insert(address.addressId, address);
                             completeAction(true, response);
                         }
                     },
