@@ -627,12 +627,12 @@ public class UserManager
         {
             string partnerUrl = response.partner_link;
 
+            if (!StringHelper.IsNullOrEmpty(partnerUrl))
+            {
+                SavePartnerId(response.partner_link);
+            }
             if (completeAction != null)
             {
-                if (!StringHelper.IsNullOrEmpty(partnerUrl))
-                {
-                    SavePartnerId(response.partner_link);
-                }
                 completeAction(true, string.Empty);
             }
         },
