@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 public class ZendeskManager
 {
@@ -58,10 +59,7 @@ public class ZendeskManager
             loadingAction();
         }
         string url = RequestUrls.GetApiUrl(HostManager.memberHost, RequestUrls.API_REGISTER_ZENDESK_USER);
-        string param = "{";
-        param += string.Format("\"user-name\":\"{0}\",", username);
-        param += string.Format("\"email\":\"{0}\"", email);
-        param += "}";
+        string param = JsonHelper.GetJson(new Dictionary<string, string> { { "user-name", username }, { "email", email } });
         APIManager.PostHttp<BaseResponse>(url, null, param, (response) =>
         {
             if (response != null)
