@@ -75,7 +75,7 @@ public class XPointPopupView : PopupView
             AppsFlyerHandler.BindXptResult(EMLanguage.successContext.ToString());
             var parameter = new Dictionary<string, string>();
             parameter.Add("Result", "Success");
-            Singleton<GoogleAnalyticsController>.Instance.LogEvent(Singleton<GoogleAnalyticsController>.Instance.isBindXptCreate ? "BindXPT_create_result" : "bindXPT_login_result", parameter);
+            Singleton<GoogleAnalyticsController>.Instance.LogEvent(Singleton<GoogleAnalyticsController>.Instance.isBindXptCreate ? "BindXPT_create_result" : "BindXPT_login_result", parameter);
         }
         else
         {
