@@ -311,6 +311,7 @@ public class RechargeViewController : BaseViewController
 		if(mLoadingTipStatus == LoadingTipStatus.WaitLoad)
 		{
 			mLoadingTipStatus = LoadingTipStatus.Loaded;
+			mDataLoadedTipShowLeftTime = 0.7f;
 			LoopListViewItem2 item  = mLoopListView.GetShownItemByItemIndex(0);
 			mLoopListView.SetListItemCount(productList.Count+1, false);
 			UpdateRefreshTip(item);
@@ -463,6 +464,8 @@ public class RechargeViewController : BaseViewController
 				if (rechargeProduct.storeInfo == productId)
 				{
 					purchaseAmount = (rechargeProduct.mCoin + rechargeProduct.mCoinBonus);
+					product = rechargeProduct;
+					currency = (float)rechargeProduct.currencyPrice;
 				}
 			}
 		}
@@ -494,6 +497,7 @@ public class RechargeViewController : BaseViewController
 		string productName = (!string.IsNullOrEmpty(this.product.productName)) ? product.productName : "No Product Name";
 		Singleton<GoogleAnalyticsController>.Instance.LogItem(userId,productName,product.productId.ToString(),product.packId.ToString(), product.currencyPrice,number, product.currencyType);
 		product = null;
+		purchaseAmount = 0;
 	}
 	public void ShowFailed()
 	{

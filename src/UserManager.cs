@@ -450,13 +450,13 @@ public class UserManager
                     APIManager.PostHttp<BaseResponse>(url, null, request.ToJson(),
                     (response) =>
                     {
+                        if (GetUser().addresses != null && GetUser().addresses.Count > address.addressId)
+                        {
+                            GetUser().addresses.RemoveAt(address.addressId);
+                        }
+                        GetUser().addresses.Insert(address.addressId, address);
                         if (completeAction != null)
                         {
-                            if (GetUser().addresses != null && GetUser().addresses.Count > address.addressId)
-                            {
-                                GetUser().addresses.RemoveAt(address.addressId);
-                            }
-                            GetUser().addresses.Insert(address.addressId, address);
                             completeAction(true, response);
                         }
                     },
@@ -467,6 +467,10 @@ public class UserManager
                             completeAction(false, error);
                         }
                     });
+                }
+                else if (completeAction != null)
+                {
+                    completeAction(false, errorCode);
                 }
             }
             else
@@ -623,12 +627,12 @@ public class UserManager
         {
             string partnerUrl = response.partner_link;
 
+            if (!StringHelper.IsNullOrEmpty(partnerUrl))
+            {
+                SavePartnerId(response.partner_link);
+            }
             if (completeAction != null)
             {
-                if (!StringHelper.IsNullOrEmpty(partnerUrl))
-                {
-                    SavePartnerId(response.partner_link);
-                }
                 completeAction(true, string.Empty);
             }
         },
