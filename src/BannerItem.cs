@@ -37,7 +37,8 @@ public class BannerItem : MonoBehaviour
 			return;
 		}
 		string fullurl = ConvertHelper.CombineImageUrl(_banner.url, BannerManager.bannerPath);
-		AsyncImageDownLoadHelper.GetInstance().GetAsyncTexture(fullurl, null, OnImageDownloadDone);
+		Banner banner = _banner;
+		AsyncImageDownLoadHelper.GetInstance().GetAsyncTexture(fullurl, null, (success, texture) => { if (banner == _banner) OnImageDownloadDone(success, texture); });
 	}
 
 	public void BannerClick()

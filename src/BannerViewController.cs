@@ -75,6 +75,10 @@ public class BannerViewController : MonoBehaviour
 
     LoopListViewItem2 OnGetItemByIndex(LoopListView2 listView, int pageIndex)
     {
+        if (_mPageCount == 0)
+        {
+            return null;
+        }
         LoopListViewItem2 item = listView.NewListViewItem("BannerItem");
         BannerItem cellViewItemScript = item.GetComponent<BannerItem>();
         if (item.IsInitHandlerCalled == false)
@@ -102,7 +106,7 @@ public class BannerViewController : MonoBehaviour
         }
         else if (index < 0)
         {
-            CurPageIndex = Mathf.Abs((index + _mPageCount) % _mPageCount);
+            CurPageIndex = (index % _mPageCount + _mPageCount) % _mPageCount;
         }
 
         for (int i = 0; i < listDot.Count; i++)

@@ -164,6 +164,15 @@ public class HomeTests : Harness
         Frames(300);
         All<BannerItem>().Single().GetComponent<Button>().Press();
         Assert.Single(Application.OpenedUrls);
+
+        // None valid: no pages and no error.
+        Host.Reset();
+        FreshStatics();
+        ServerData.Banners.ForEach(b => b.EndTime = 1000);
+        Home();
+        RunUntil(() => BannerManager.GetBanner().TrueForAll(b => b.texture != null));
+        Frames(2);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
