@@ -122,7 +122,14 @@ public class ProductManager {
     //加載更多數據
     public static void LoadMoreDatas(Action loadingAction, Action<bool, string> completeAction, string param = null) {
         pageIndex++;
-        GetProductList(loadingAction, completeAction, true, param);
+        GetProductList(loadingAction, (success, error) => {
+            if (!success) {
+                pageIndex--;
+            }
+            if (completeAction != null) {
+                completeAction(success, error);
+            }
+        }, true, param);
     }
 
     //獲取商品列表

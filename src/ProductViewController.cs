@@ -269,8 +269,12 @@ public class ProductViewController : MonoBehaviour {
         ProductManager.LoadMoreDatas(null, (success, error) => {
                                                if (success) {
                                                    UpdateContent();
-                                               } else if (!string.IsNullOrEmpty(error)) {
-                                                   TipManager.Instance().showTip(error);
+                                               } else {
+                                                   mLoadingTipStatus = LoadingTipStatus.None;
+                                                   UpdateLoadingTip(item);
+                                                   if (!string.IsNullOrEmpty(error)) {
+                                                       TipManager.Instance().showTip(error);
+                                                   }
                                                }
                                            },
                                      ProductManager.GetSearchProductParams());

@@ -118,6 +118,16 @@ public abstract class Harness : IDisposable
         for (int i = 0; i < count; i++) Host.Step();
     }
 
+    // Drags the list while the server fails the path, as a dropped network would, until the failure's tip has come and gone.
+    protected void DragFailing(GameObject list, float dy, string path)
+    {
+        ServerData.FailPath = path;
+        Host.Drag(list, new Vector2(0, dy));
+        RunUntil(() => Screen.Contains("errorCode_request_error"));
+        ServerData.FailPath = null;
+        Frames(130);
+    }
+
     protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
 
     protected static T Find<T>(string name) where T : Component

@@ -40,6 +40,7 @@ public class HomeTests : Harness
 
         Host.Drag(ProductList, new Vector2(0, 3000));
         RunUntil(() => Names.Length == 20);
+        DragFailing(ProductList, 3000, "/base/product/search");
         Host.Drag(ProductList, new Vector2(0, 3000));
         RunUntil(() => Names.Length == 24);
         Host.Drag(ProductList, new Vector2(0, 3000));

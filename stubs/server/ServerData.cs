@@ -189,6 +189,9 @@ public static class ServerData
     // getua
     public static string PartnerLink;
 
+    // a path that answers 500 (as a dropped network fails), for tests
+    public static string FailPath;
+
     // banner.json
     public static string BannerVersion;
     public static string BannerDomain;
@@ -238,6 +241,7 @@ public static class ServerData
             AvCustomMode = 0;
             AvrCustomMode = 0;
             PartnerLink = "";
+            FailPath = null;
             WebXptAccount = "xpt-demo";
             WebErrorCode = 0;
             WebClosed = false;

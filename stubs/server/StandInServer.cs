@@ -15,6 +15,7 @@ public static class StandInServer
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
         builder.WebHost.UseUrls(url);
         WebApplication app = builder.Build();
+        app.Use((context, next) => context.Request.Path == ServerData.FailPath ? Results.StatusCode(500).ExecuteAsync(context) : next(context));
         InfoEndpoints.Map(app);
         MemberEndpoints.Map(app);
         ProductEndpoints.Map(app);
