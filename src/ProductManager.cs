@@ -399,6 +399,7 @@ public class ProductManager {
                                 foreach (Category item4 in item2.categoryList) {
                                     if (item3.id == item4.id) {
                                         item4.isCheck = item3.isCheck;
+                                        item2.itemIsCheck = true;
                                     }
                                 }
                             }

@@ -144,6 +144,11 @@ public class HomeTests : Harness
         RunUntil(() => Names.Length == 8);
         Assert.All(Names, name => Assert.Contains("space", name));
         Assert.Equal(new[] { "Space", "100 - 250" }, Chips);
+
+        bool fetched = false;
+        ProductManager.GetGroupingList(null, (success, e) => fetched = true);
+        RunUntil(() => fetched);
+        Assert.EndsWith("&group=space&group=-1", ProductManager.GetSearchProductParams());
     }
 
     [Fact]
