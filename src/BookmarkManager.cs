@@ -150,7 +150,17 @@ public class BookmarkManager
     public static void LoadMoreDatas(Action loadingAction, Action<bool,string> completeAction, string param = null)
     {
         pageIndex++;
-        GetBookmarkProductList(loadingAction, completeAction, true, param);
+        GetBookmarkProductList(loadingAction, (success, error) =>
+        {
+            if (!success)
+            {
+                pageIndex--;
+            }
+            if (completeAction != null)
+            {
+                completeAction(success, error);
+            }
+        }, true, param);
     }
 
     public static void GetBookmarkProductList(Action loadingAction, Action<bool,string> completeAction, bool isLoadMore, string param)

@@ -186,6 +186,8 @@ public class BookmarkProductViewController : ProductViewController
                     UpdateContent();
                 else
                 {
+                    mLoadingTipStatus = LoadingTipStatus.None;
+                    UpdateLoadingTip(item);
                     if (!string.IsNullOrEmpty(error))
                         TipManager.Instance().showTip(error);
                 }

@@ -42,6 +42,14 @@ public class BookmarkAndRecordTests : Harness
         Assert.Equal("Edit", Find<UnityEngine.UI.Text>("buttonEdit/Text").text);
         Assert.Contains("PZ102", CacheHelper.GetString("BookmarkProduct"));
         Assert.DoesNotContain("PZ101", CacheHelper.GetString("BookmarkProduct"));
+
+        for (int i = 107; i <= 113; i++) BookmarkManager.SaveBookmarkProductNo("PZ" + i, "/upload/save/PZ" + i + ".png");
+        GameObject list = All<BookmarkProductViewController>()[0].mLoopListView.gameObject;
+        Host.Drag(list, new Vector2(0, -6000));
+        RunUntil(() => Names.Length == 10);
+        DragFailing(list, 3000, "/base/product/getUserkeepProductNo");
+        Host.Drag(list, new Vector2(0, 3000));
+        RunUntil(() => Names.Length == 12);
     }
 
     [Fact]
