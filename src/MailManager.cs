@@ -24,7 +24,14 @@ public class MailManager {
 
     public static void LoadMoreData(Action loadingAction, Action<bool, string> completeAction) {
         pageIndex++;
-        GetMailList(loadingAction, completeAction, true);
+        GetMailList(loadingAction, (success, error) => {
+            if (!success) {
+                pageIndex--;
+            }
+            if (completeAction != null) {
+                completeAction(success, error);
+            }
+        }, true);
     }
 
     //郵件列表信息

@@ -177,6 +177,8 @@ public class MailViewController : BaseViewController
             }
             else
             {
+                mLoadingTipStatus = LoadingTipStatus.None;
+                UpdateRefreshTip(loopListView.GetShownItemByItemIndex(0));
                 if (!string.IsNullOrEmpty(error))
                 {
                     TipManager.Instance().showTip(error);
@@ -280,6 +282,10 @@ public class MailViewController : BaseViewController
                     if (success)
                     {
                         BackButtonClick();
+                    }
+                    else
+                    {
+                        TipManager.Instance().showTip(error);
                     }
                     TipManager.Instance().DismissLoading();
                 });
@@ -511,6 +517,8 @@ public class MailViewController : BaseViewController
             }
             else
             {
+                mLoadingTipStatus = LoadingTipStatus.None;
+                UpdateLoadingTip(item);
                 if (!string.IsNullOrEmpty(error))
                 {
                     TipManager.Instance().showTip(error);
@@ -632,7 +640,7 @@ public class MailViewController : BaseViewController
         else if (mLoadingTipStatus == LoadingTipStatus.WaitRelease)
         {
             itemScript.mRoot.SetActive(true);
-            itemScript.mText.text = I2.Loc.LocalizationManager.GetTermTranslation("ReleaseToLoadMore");
+            itemScript.mText.text = I2.Loc.LocalizationManager.GetTermTranslation("ReleaseToRefresh");
             item.CachedRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, mLoadingTipItemHeight);
         }
     }

@@ -42,9 +42,11 @@ public class MailTests : Harness
         Assert.False(View.textNoMail.gameObject.activeSelf);
 
         GameObject list = GameObject.Find("Canvas/mailListContent/loopListView");
+        DragFailing(list, 3000, "/public/v1/getMailList");
         Host.Drag(list, new Vector2(0, 3000));
         RunUntil(() => Rows.Length == 12);
         user.Mails.RemoveAt(11);
+        DragFailing(list, -6000, "/public/v1/getMailList");
         Host.Drag(list, new Vector2(0, -6000));
         RunUntil(() => Rows.Length == 10 && MailManager.pageIndex == 1);
     }
