@@ -23,7 +23,14 @@ public class RecodeManager {
 
     public static void LoadMoreDatas(Action loadingAction, Action<bool, string> completeAction) {
         pageIndex++;
-        GetRecodeList(loadingAction, completeAction, true);
+        GetRecodeList(loadingAction, (success, error) => {
+            if (!success) {
+                pageIndex--;
+            }
+            if (completeAction != null) {
+                completeAction(success, error);
+            }
+        }, true);
     }
 
     //獲取娃娃紀錄列表

@@ -79,9 +79,11 @@ public class BookmarkAndRecordTests : Harness
         Assert.Equal("GetItemStatusFail", All<NewRecordItem>()[1].state.text);
 
         GameObject list = GameObject.Find("Canvas/mLoopListView");
+        DragFailing(list, 3000, "/base/game/getGrabDollGameByUserId");
         Host.Drag(list, new Vector2(0, 3000));
         RunUntil(() => All<NewRecordItem>().Length == 12);
         user.Records.Insert(0, new ServerRecord { Id = 13, ShopName = "Fresh play", StartTime = newest.StartTime + 1000, Won = true });
+        DragFailing(list, -6000, "/base/game/getGrabDollGameByUserId");
         Host.Drag(list, new Vector2(0, -6000));
         RunUntil(() => All<NewRecordItem>().FirstOrDefault()?.productName.text == "Fresh play");
         Assert.Equal(10, All<NewRecordItem>().Length);

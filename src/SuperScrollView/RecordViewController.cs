@@ -290,6 +290,7 @@ public class RecordViewController : BaseViewController {
         }
         if (mLoadingTipStatus == LoadingTipStatus.WaitLoad) {
             mLoadingTipStatus = LoadingTipStatus.Loaded;
+            mDataLoadedTipShowLeftTime = 0.7f;
 
             LoopListViewItem2 itemDataLoadTip = mLoopListView.GetShownItemByItemIndex(0);
 
@@ -304,7 +305,7 @@ public class RecordViewController : BaseViewController {
     }
     private void RefreshRecodeList(List<Recode> newValue) {
 
-        if (recodeList.Count <= 0) {
+        if (recodeList.Count <= 0 && !isLoad) {
             return;
         }
         if (!isLoad) {
@@ -355,6 +356,8 @@ public class RecordViewController : BaseViewController {
             if (success) {
                 SetData();
             } else {
+                mLoadingTipStatus = LoadingTipStatus.None;
+                UpdateRefreshTip(mLoopListView.GetShownItemByItemIndex(0));
                 if (!string.IsNullOrEmpty(error)) {
                     TipManager.Instance().showTip(error);
                 }
@@ -369,6 +372,8 @@ public class RecordViewController : BaseViewController {
             if (success) {
                 SetData();
             } else {
+                mLoadingTipStatus = LoadingTipStatus.None;
+                UpdateLoadingTip(mLoopListView.GetShownItemByItemIndex(recodeList.Count + 1));
                 if (!string.IsNullOrEmpty(error)) {
                     TipManager.Instance().showTip(error);
                 }
