@@ -40,6 +40,7 @@ public class HomeTests : Harness
 
         Host.Drag(ProductList, new Vector2(0, 3000));
         RunUntil(() => Names.Length == 20);
+        DragFailing(ProductList, 3000, "/base/product/search");
         Host.Drag(ProductList, new Vector2(0, 3000));
         RunUntil(() => Names.Length == 24);
         Host.Drag(ProductList, new Vector2(0, 3000));
@@ -145,6 +146,11 @@ public class HomeTests : Harness
         RunUntil(() => Names.Length == 8);
         Assert.All(Names, name => Assert.Contains("space", name));
         Assert.Equal(new[] { "Space", "100 - 250" }, Chips);
+
+        bool fetched = false;
+        ProductManager.GetGroupingList(null, (success, e) => fetched = true);
+        RunUntil(() => fetched);
+        Assert.EndsWith("&group=space&group=-1", ProductManager.GetSearchProductParams());
     }
 
     [Fact]
@@ -166,6 +172,15 @@ public class HomeTests : Harness
         Frames(300);
         All<BannerItem>().Single().GetComponent<Button>().Press();
         Assert.Single(Application.OpenedUrls);
+
+        // None valid: no pages and no error.
+        Host.Reset();
+        FreshStatics();
+        ServerData.Banners.ForEach(b => b.EndTime = 1000);
+        Home();
+        RunUntil(() => BannerManager.GetBanner().TrueForAll(b => b.texture != null));
+        Frames(2);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
