@@ -178,9 +178,10 @@ public class BackpackTests : Harness
         AddressDetailViewController detail = All<AddressDetailViewController>()[0];
         detail.inputName.Type("Lin");
         detail.inputPhone.Type("0912");
-        UserManager.GetUser().timestamp = DateTimeHelper.TimeStamp() - 86400000d; // the token is refreshed first
+        double expired = DateTimeHelper.TimeStamp() - 86400000d;
+        UserManager.GetUser().timestamp = expired; // the token is refreshed first
         Press("buttonConfirm");
-        RunUntil(() => Screen.Contains("Toast \"errorCode_address_email_is_empty\"") && !Screen.Contains("Loading"));
+        RunUntil(() => Screen.Contains("Toast \"errorCode_address_email_is_empty\"") && UserManager.GetUser().timestamp > expired && !Screen.Contains("Loading"));
         detail.inputEmail.Type("lin@example.com");
         detail.inputAddress.Type("1 Harbour Rd");
         Press("buttonConfirm");
@@ -235,17 +236,8 @@ public class BackpackTests : Harness
             ServerData.NewOrder(user, "Lin", "0912", "lin@example.com", "1 Harbour Rd", ServerData.Ms(DateTime.UtcNow));
         }
         Host.Drag(GameObject.Find("mLoopListView"), new Vector2(0, -300));
-        RunUntil(() => All<ShippingOrderItem>().Length == 10 && !Screen.Contains("Toast"));
-        ShippingOrderManager.pageSize = 0;
-        try
-        {
-            Host.Drag(GameObject.Find("mLoopListView"), new Vector2(0, 3000));
-            RunUntil(() => Screen.Contains("Toast \"serverErrorCode_10000\""));
-        }
-        finally
-        {
-            ShippingOrderManager.pageSize = 10;
-        }
+        RunUntil(() => All<ShippingOrderItem>().Length == 10);
+        DragFailing(GameObject.Find("mLoopListView"), 3000, "/base/bag/orderPage");
         Host.Drag(GameObject.Find("mLoopListView"), new Vector2(0, 3000));
         RunUntil(() => All<ShippingOrderItem>().Length == 11);
     }
