@@ -68,7 +68,7 @@ public class BaseRequest
             }
             else
             {
-                strResult += string.Format("\"{0}\":\"{1}\"", key, value);
+                strResult += string.Format("\"{0}\":\"{1}\"", key, value.Replace("\\", "\\\\").Replace("\"", "\\\""));
             }
         }
         strResult += "}";
