@@ -211,23 +211,23 @@ public class ProductManager {
                 if (response.data != null) {
                     List<Grouping> groupingsList = new List<Grouping>();
                     if (response.data.list != null && response.data.list.Count > 0) {
-                        foreach (GroupingResponse groups in response.data.list) {
-                            Grouping groupings = new Grouping();
-                            groupings.name = groups.name;
-                            groupings.itemIsCheck = false;
-                            groupings.id = groups.id;
-                            groupings.colorType = response.data.list.IndexOf(groups) % 3;
-                            groupings.categoryList = new List<Category>();
-                            foreach (CategoryResponse item in groups.categoryList) {
+                        foreach (GroupingResponse groupResponse in response.data.list) {
+                            Grouping grouping = new Grouping();
+                            grouping.name = groupResponse.name;
+                            grouping.itemIsCheck = false;
+                            grouping.id = groupResponse.id;
+                            grouping.colorType = response.data.list.IndexOf(groupResponse) % 3;
+                            grouping.categoryList = new List<Category>();
+                            foreach (CategoryResponse item in groupResponse.categoryList) {
                                 Category category = new Category();
                                 category.id = item.id;
                                 category.name = item.name;
-                                category.groupId = groups.id;
+                                category.groupId = groupResponse.id;
                                 category.isCheck = false;
-                                category.colorType = groupings.colorType;
-                                groupings.categoryList.Add(category);
+                                category.colorType = grouping.colorType;
+                                grouping.categoryList.Add(category);
                             }
-                            groupingsList.Add(groupings);
+                            groupingsList.Add(grouping);
                         }
 
                         LoadGroupData(groupingsList);
@@ -252,20 +252,20 @@ public class ProductManager {
 
     // 首次開啟
     public static bool CheckFirstOpenApp() {
-        bool cache = CacheHelper.GetBool("FirstIn") ? false : true;
-        if (cache) {
+        bool firstOpen = CacheHelper.GetBool("FirstIn") ? false : true;
+        if (firstOpen) {
             CacheHelper.Save("FirstIn", true);
         }
-        return cache;
+        return firstOpen;
     }
 
     public static List<Category> GetAllCheckItemData() {
         List<Category> checkItemList = new List<Category>();
         foreach (Grouping item in GetGrouping()) {
             if (item.itemIsCheck) {
-                foreach (Category item2 in item.categoryList) {
-                    if (item2.isCheck) {
-                        checkItemList.Add(item2);
+                foreach (Category category in item.categoryList) {
+                    if (category.isCheck) {
+                        checkItemList.Add(category);
                     }
                 }
             }
@@ -289,9 +289,9 @@ public class ProductManager {
         foreach (Grouping item in GetGrouping()) {
             if (item.itemIsCheck) {
                 ArrayList subparam = new ArrayList();
-                foreach (Category item2 in item.categoryList) {
-                    if (item2.isCheck) {
-                        subparam.Add(item2.id);
+                foreach (Category category in item.categoryList) {
+                    if (category.isCheck) {
+                        subparam.Add(category.id);
                     }
                 }
                 param.Add(subparam);
@@ -390,16 +390,16 @@ public class ProductManager {
     }
 
     private static void CompareUserSearchHabits(List<Grouping> groupings) {
-        foreach (Grouping item in GetGrouping()) {
-            if (item.itemIsCheck) {
-                foreach (Grouping item2 in groupings) {
-                    if (item.id == item2.id) {
-                        foreach (Category item3 in item.categoryList) {
-                            if (item3.isCheck) {
-                                foreach (Category item4 in item2.categoryList) {
-                                    if (item3.id == item4.id) {
-                                        item4.isCheck = item3.isCheck;
-                                        item2.itemIsCheck = true;
+        foreach (Grouping oldGrouping in GetGrouping()) {
+            if (oldGrouping.itemIsCheck) {
+                foreach (Grouping newGrouping in groupings) {
+                    if (oldGrouping.id == newGrouping.id) {
+                        foreach (Category oldCategory in oldGrouping.categoryList) {
+                            if (oldCategory.isCheck) {
+                                foreach (Category newCategory in newGrouping.categoryList) {
+                                    if (oldCategory.id == newCategory.id) {
+                                        newCategory.isCheck = oldCategory.isCheck;
+                                        newGrouping.itemIsCheck = true;
                                     }
                                 }
                             }
@@ -407,13 +407,13 @@ public class ProductManager {
                     }
                 }
             }
-            if (item.id == 999) {
-                foreach (Grouping item2 in groupings) {
-                    if (item2.id == 999) {
-                        item2.minPrice = item.minPrice;
-                        item2.maxPrice = item.maxPrice;
-                        ProductManager.minPrice = item.minPrice;
-                        ProductManager.maxPrice = item.maxPrice;
+            if (oldGrouping.id == 999) {
+                foreach (Grouping newGrouping in groupings) {
+                    if (newGrouping.id == 999) {
+                        newGrouping.minPrice = oldGrouping.minPrice;
+                        newGrouping.maxPrice = oldGrouping.maxPrice;
+                        ProductManager.minPrice = oldGrouping.minPrice;
+                        ProductManager.maxPrice = oldGrouping.maxPrice;
                     }
                 }
             }
