@@ -50,9 +50,9 @@ public class BookmarkManager
         else
         {
             Debug.Log(String.Format("In !string.IsNullOrEmpty(json)"));
-            BookmarkProduct _bookmarkProducts = JsonHelper.GetData<BookmarkProduct>(json);
-            _bookmarkProduct = _bookmarkProducts.bookmarkProductNos;
-            _bookmarkProductThumbnails = _bookmarkProducts.bookmarkProductThumbnails;
+            BookmarkProduct bookmarkProduct = JsonHelper.GetData<BookmarkProduct>(json);
+            _bookmarkProduct = bookmarkProduct.bookmarkProductNos;
+            _bookmarkProductThumbnails = bookmarkProduct.bookmarkProductThumbnails;
         }
 
         string fromCacheProduct = string.Empty;
@@ -72,26 +72,26 @@ public class BookmarkManager
     {
         GetBookmarkProductNoFromCache();
 
-        BookmarkProduct _bookmarkProduct_ = new BookmarkProduct();
+        BookmarkProduct bookmarkProduct = new BookmarkProduct();
         GetBookmarkProduct().Add(productNo);
         GetBookmarkThumbnails().Add(productThumbnail);
-        _bookmarkProduct_.bookmarkProductNos = GetBookmarkProduct();
-        _bookmarkProduct_.bookmarkProductThumbnails = GetBookmarkThumbnails();
+        bookmarkProduct.bookmarkProductNos = GetBookmarkProduct();
+        bookmarkProduct.bookmarkProductThumbnails = GetBookmarkThumbnails();
 
-        CacheHelper.Save(CACHE_BOOKMARK_PRODUCT, JsonHelper.GetJson(_bookmarkProduct_));
+        CacheHelper.Save(CACHE_BOOKMARK_PRODUCT, JsonHelper.GetJson(bookmarkProduct));
     }
 
     public static void RemoveBookmarkProductNo(string productNo, string productThumbnail)
     {
         GetBookmarkProductNoFromCache();
 
-        BookmarkProduct _bookmarkProduct_ = new BookmarkProduct();
+        BookmarkProduct bookmarkProduct = new BookmarkProduct();
         GetBookmarkProduct().Remove(productNo);
         GetBookmarkThumbnails().Remove(productThumbnail);
-        _bookmarkProduct_.bookmarkProductNos = GetBookmarkProduct();
-        _bookmarkProduct_.bookmarkProductThumbnails = GetBookmarkThumbnails();
+        bookmarkProduct.bookmarkProductNos = GetBookmarkProduct();
+        bookmarkProduct.bookmarkProductThumbnails = GetBookmarkThumbnails();
 
-        CacheHelper.Save(CACHE_BOOKMARK_PRODUCT, JsonHelper.GetJson(_bookmarkProduct_));
+        CacheHelper.Save(CACHE_BOOKMARK_PRODUCT, JsonHelper.GetJson(bookmarkProduct));
     }
 
     public static bool HasProductNoBookmarked(string productNo)

@@ -32,15 +32,15 @@ public class GroupPopupView : PopupView
 		{
 			if (grouping.id != 999)
 			{
-				GroupCategoryItem component = UnityEngine.Object.Instantiate(groupCategoryItemGO).GetComponent<GroupCategoryItem>();
-				component.grouping = grouping;
-				component.transform.SetParent(content, worldPositionStays: false);
+				GroupCategoryItem categoryItem = UnityEngine.Object.Instantiate(groupCategoryItemGO).GetComponent<GroupCategoryItem>();
+				categoryItem.grouping = grouping;
+				categoryItem.transform.SetParent(content, worldPositionStays: false);
 			}
 			else
 			{
-				GroupPriceFliterItem component2 = UnityEngine.Object.Instantiate(groupPriceItemGO).GetComponent<GroupPriceFliterItem>();
-				component2.grouping = grouping;
-				component2.transform.SetParent(content, worldPositionStays: false);
+				GroupPriceFliterItem priceItem = UnityEngine.Object.Instantiate(groupPriceItemGO).GetComponent<GroupPriceFliterItem>();
+				priceItem.grouping = grouping;
+				priceItem.transform.SetParent(content, worldPositionStays: false);
 			}
 		}
 	}
@@ -71,10 +71,10 @@ public class GroupPopupView : PopupView
 		base.OnButtonClick(button);
 		if (button.name == "ButtonReset")
 		{
-			GroupPriceFliterItem[] componentsInChildren = content.GetComponentsInChildren<GroupPriceFliterItem>();
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			GroupPriceFliterItem[] priceItems = content.GetComponentsInChildren<GroupPriceFliterItem>();
+			for (int i = 0; i < priceItems.Length; i++)
 			{
-				componentsInChildren[i].Reset();
+				priceItems[i].Reset();
 			}
 			GroupCategoryItem[] categoryItems = content.GetComponentsInChildren<GroupCategoryItem>();
 			for (int i = 0; i < categoryItems.Length; i++)

@@ -29,8 +29,8 @@ public class NewRecordItem : MonoBehaviour {
 
         productName.text = itemData.shopName;
 
-        System.DateTime notifyDate = itemData.startTime.GetDate();
-        date.text = notifyDate.ToString("yyyy-MM-dd HH:mm:ss");
+        System.DateTime startDate = itemData.startTime.GetDate();
+        date.text = startDate.ToString("yyyy-MM-dd HH:mm:ss");
 
         if (itemData.status) {
             state.text = LocalizationManager.GetTermTranslation("GetItemStatusSuccess");

@@ -90,9 +90,9 @@ public class RecordViewController : BaseViewController {
 
         int itemIndex = index - 1;
 
-        Recode charItemData = recodeList[itemIndex];
+        Recode itemData = recodeList[itemIndex];
 
-        if (charItemData == null) {
+        if (itemData == null) {
             return null;
         }
         item = listView.NewListViewItem(itemPrefab.name);
@@ -101,7 +101,7 @@ public class RecordViewController : BaseViewController {
             item.IsInitHandlerCalled = true;
             itemScript.Init();
         }
-        itemScript.SetItemData(charItemData, itemIndex);
+        itemScript.SetItemData(itemData, itemIndex);
 
         return item;
     }
@@ -383,13 +383,13 @@ public class RecordViewController : BaseViewController {
     }
 
     private void SetData() {
-        List<Recode> testData = new List<Recode>();
+        List<Recode> records = new List<Recode>();
         IEnumerable<Recode> recodeEnum = RecodeManager.GetRecode();
-        foreach (Recode tempRecode in recodeEnum) {
-            testData.Add(tempRecode);
+        foreach (Recode recode in recodeEnum) {
+            records.Add(recode);
         }
-        recodeList = testData;
-        RefreshRecodeList(testData);
+        recodeList = records;
+        RefreshRecodeList(records);
     }
 
     #endregion
