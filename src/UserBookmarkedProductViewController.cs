@@ -36,7 +36,7 @@ public class UserBookmarkedProductViewController : MonoBehaviour
     public GameObject next;
     public GameObject previous;
 
-    private int mPageCount;
+    private int mBookmarkCount;
     private const int pageSnapVecThreshold = 99999;
     private bool isLoadData;
     private bool dotsInited;
@@ -45,10 +45,10 @@ public class UserBookmarkedProductViewController : MonoBehaviour
     public List<UserBookmarkedProductListItem> bookmarkedProduct;
 
     /// <summary>
-    /// Number of pages, kept in step with mPageCount by Start and RefreshList; it stays -1 until
+    /// Number of pages, kept in step with mBookmarkCount by Start and RefreshList; it stays -1 until
     /// Start runs.
     /// </summary>
-    private int listNo = -1;
+    private int pageCount = -1;
 
     protected virtual void Awake()
     {
@@ -64,22 +64,22 @@ public class UserBookmarkedProductViewController : MonoBehaviour
     {
         int index = mLoopListView.CurSnapNearestItemIndex;
 
-        if (index == 0 && listNo <= 1)
+        if (index == 0 && pageCount <= 1)
         {
             next.SetActive(false);
             previous.SetActive(false);
         }
-        else if (index == 0 && listNo > 0)
+        else if (index == 0 && pageCount > 0)
         {
             next.SetActive(true);
             previous.SetActive(false);
         }
-        else if (index > 0 && index != listNo - 1 && listNo > 0)
+        else if (index > 0 && index != pageCount - 1 && pageCount > 0)
         {
             next.SetActive(true);
             previous.SetActive(true);
         }
-        else if (index > 0 && index == listNo - 1)
+        else if (index > 0 && index == pageCount - 1)
         {
             next.SetActive(false);
             previous.SetActive(true);
@@ -88,18 +88,18 @@ public class UserBookmarkedProductViewController : MonoBehaviour
 
     public void Start()
     {
-        // mPageCount holds the number of bookmarks, not pages. The page count is that number
-        // divided by four, rounded up: 9 bookmarks give 9/4 = 2 with remainder 1, so 3 pages.
-        mPageCount = BookmarkManager.GetBookmarkProduct().Count;
-        int page = mPageCount / mItemCountPerRow;
-        if (mPageCount % mItemCountPerRow > 0)
+        // The page count is the number of bookmarks divided by four, rounded up: 9 bookmarks
+        // give 9/4 = 2 with remainder 1, so 3 pages.
+        mBookmarkCount = BookmarkManager.GetBookmarkProduct().Count;
+        int page = mBookmarkCount / mItemCountPerRow;
+        if (mBookmarkCount % mItemCountPerRow > 0)
         {
             page++;
         }
 
         Debug.Log("mPageCount/4: " + page);
 
-        listNo = page;
+        pageCount = page;
        
         LoopListViewInitParam initParam = LoopListViewInitParam.CopyDefaultInitParam();
         // A very large threshold goes with OnEndDrag, which chooses the snap target itself from
@@ -218,14 +218,14 @@ public class UserBookmarkedProductViewController : MonoBehaviour
     public void RefreshList()
     {
         bookmarkedProduct.Clear();
-        mPageCount = BookmarkManager.GetBookmarkProduct().Count;
-        int page = mPageCount / mItemCountPerRow;
-        if (mPageCount % mItemCountPerRow > 0)
+        mBookmarkCount = BookmarkManager.GetBookmarkProduct().Count;
+        int page = mBookmarkCount / mItemCountPerRow;
+        if (mBookmarkCount % mItemCountPerRow > 0)
         {
             page++;
         }
 
-        listNo = page;
+        pageCount = page;
         mLoopListView.SetListItemCount(page, false);
         mLoopListView.RefreshAllShownItem();
     }
@@ -271,38 +271,38 @@ public class UserBookmarkedProductViewController : MonoBehaviour
         LoopListViewItem2 item = null;
         item = listView.NewListViewItem("UserBookmarkedProductItem");
 
-        var product = item.GetComponent<UserBookmarkedProductListItem>();
+        var listItem = item.GetComponent<UserBookmarkedProductListItem>();
         // Each new row takes the current isDelete, so rows built during edit mode show their
         // delete controls.
-        product.Init(isDelete);
+        listItem.Init(isDelete);
 
         for (int i = 0; i < mItemCountPerRow; ++i)
         {
             int itemIndex = index * mItemCountPerRow + i;
-            if (itemIndex >= mPageCount)
+            if (itemIndex >= mBookmarkCount)
             {
-                product.mItemList[i].gameObject.SetActive(false);
+                listItem.mItemList[i].gameObject.SetActive(false);
                 continue;
             }
 
-            string bemIndex = BookmarkManager.GetBookmarkProduct()[itemIndex];
+            string productNo = BookmarkManager.GetBookmarkProduct()[itemIndex];
 
-            if (bemIndex != null)
+            if (productNo != null)
             {
-                product.mItemList[i].gameObject.SetActive(true);
+                listItem.mItemList[i].gameObject.SetActive(true);
 
-                product.mItemList[i].bookmarkProductViewController = bookmarkProductViewController;
-                product.mItemList[i].userBookmarkedProductViewController = this;
-                product.mItemList[i].productNo = bemIndex;
-                product.mItemList[i].ProductThumbnail = BookmarkManager.GetBookmarkThumbnails()[itemIndex];
+                listItem.mItemList[i].bookmarkProductViewController = bookmarkProductViewController;
+                listItem.mItemList[i].userBookmarkedProductViewController = this;
+                listItem.mItemList[i].productNo = productNo;
+                listItem.mItemList[i].ProductThumbnail = BookmarkManager.GetBookmarkThumbnails()[itemIndex];
             }
             else
             {
-                product.mItemList[i].gameObject.SetActive(false);
+                listItem.mItemList[i].gameObject.SetActive(false);
             }
         }
 
-        bookmarkedProduct.Add(product);
+        bookmarkedProduct.Add(listItem);
         return item;
     }
 
