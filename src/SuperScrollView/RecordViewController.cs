@@ -384,8 +384,7 @@ public class RecordViewController : BaseViewController {
 
     private void SetData() {
         List<Recode> records = new List<Recode>();
-        IEnumerable<Recode> recodeEnum = RecodeManager.GetRecode();
-        foreach (Recode recode in recodeEnum) {
+        foreach (Recode recode in RecodeManager.GetRecode()) {
             records.Add(recode);
         }
         recodeList = records;
