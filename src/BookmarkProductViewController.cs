@@ -58,8 +58,8 @@ public class BookmarkProductViewController : ProductViewController
 
     protected override int GetRowCount()
     {
-        int rowCount = BookmarkManager.GetProduct().Count / 2;
-        int remain = BookmarkManager.GetProduct().Count % 2;
+        int rowCount = BookmarkManager.GetProduct().Count / mItemCountPerRow;
+        int remain = BookmarkManager.GetProduct().Count % mItemCountPerRow;
         if (remain > 0)
         {
             rowCount++;
@@ -138,9 +138,9 @@ public class BookmarkProductViewController : ProductViewController
             itemScript.Init();
         }
 
-        for (int j = 0; j < 2; ++j)
+        for (int j = 0; j < mItemCountPerRow; ++j)
         {
-            int productIndex = index * 2 + j - 2;
+            int productIndex = index * mItemCountPerRow + j - mItemCountPerRow;
             if (productIndex >= BookmarkManager.GetProduct().Count)
             {
                 itemScript.mItemList[j].gameObject.SetActive(false);
