@@ -289,7 +289,7 @@ public class RoomViewController : MonoBehaviour
         }
         else if (imageBookmark.sprite.name == "NotBookmarked")
         {
-            if (BookmarkManager.GetBookmarkProduct().Count < 10)
+            if (BookmarkManager.GetBookmarkProduct().Count < BookmarkManager.BOOKMARK_PRODUCT_LIMIT)
             {
                 BookmarkManager.SaveBookmarkProductNo(RoomManager.GetRoom().bean.productNo, RoomManager.GetRoom().bean.thumbnail);
                 UpdateBookmark();
@@ -636,7 +636,7 @@ public class RoomViewController : MonoBehaviour
         RefreshState();
         ErrorCodeSwitcher(code);
 
-        if (code != 5010)
+        if (code != (int)EMErrorCode.VIDEO_CONNECT_ERROR)
         {
             RefreshUserInfo();
         }
