@@ -194,7 +194,7 @@ public class RoomViewController : MonoBehaviour
 
         imageBookmark.GetComponent<Button>().onClick.AddListener(BookmarkClick);
 
-        imageResultBack.GetComponent<Button>().onClick.AddListener(AlertResultBlackClick);
+        imageResultBack.GetComponent<Button>().onClick.AddListener(AlertResultBackClick);
 
         imageResultAgain.GetComponent<Button>().onClick.AddListener(AlertResultAgainClick);
 
@@ -306,7 +306,7 @@ public class RoomViewController : MonoBehaviour
         SendControl((int)direction);
     }
 
-    void AlertResultBlackClick()
+    void AlertResultBackClick()
     {
         SetState(EMPlayState.EMPLAY_CONNECTED);
 
@@ -671,8 +671,8 @@ public class RoomViewController : MonoBehaviour
         textViewerNumber.text = viewerNum.ToString();
         textReserverNumber.text = reserverNum.ToString();
 
-        int num = UserManager.GetUser().playState == EMPlayState.EMPLAY_BOOKING ? reserversFrontNum : 0;
-        textReserversFront.text = string.Format(LocalizationManager.GetTermTranslation("RoomQueuingPosition"), (UserManager.GetUser().playState == EMPlayState.EMPLAY_BOOKING ? reserversFrontNum : 0).ToString());
+        int queuePosition = UserManager.GetUser().playState == EMPlayState.EMPLAY_BOOKING ? reserversFrontNum : 0;
+        textReserversFront.text = string.Format(LocalizationManager.GetTermTranslation("RoomQueuingPosition"), queuePosition.ToString());
     }
 
     void Handle_UserAccessAmountCallback(Int64 coin)
@@ -1039,9 +1039,9 @@ public class RoomViewController : MonoBehaviour
         Singleton<GoogleAnalyticsController>.Instance.LogEvent("Queue_full", dictParam);
     }
 
-    void ErrorCodeSwitcher(int newValue)
+    void ErrorCodeSwitcher(int errorCode)
     {
-        switch ((EMErrorCode)newValue)
+        switch ((EMErrorCode)errorCode)
         {
             case EMErrorCode.SUCCESS:
                 break;
