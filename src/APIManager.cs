@@ -147,10 +147,10 @@ public class APIManager
                 EMErrorCode code = EMErrorCode.REQUEST_ERROR;
                 if (response != null)
                 {
-                    BaseResponse th = response as BaseResponse;
-                    if (th.errCode > 0)
+                    BaseResponse baseResponse = response as BaseResponse;
+                    if (baseResponse.errCode > 0)
                     {
-                        code = (EMErrorCode)(th.errCode * 100);
+                        code = (EMErrorCode)(baseResponse.errCode * 100);
                         SimpleBroadcastEvent.ReceiveErrorMessage(code);
                     }
                 }

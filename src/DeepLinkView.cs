@@ -32,8 +32,7 @@ public class DeepLinkView : MonoBehaviour
 
 	private static void SavePartnerId(string partnerUrl)
 	{
-		string text = StringHelper.SubToEndString(partnerUrl, "partnerId=", isContains: false, isIgnoreCase: false);
-		ProductManager.partnerId = text;
+		ProductManager.partnerId = StringHelper.SubToEndString(partnerUrl, "partnerId=", isContains: false, isIgnoreCase: false);
 		if (!UserManager.hasLogin)
 		{
 			ProductManager.needRefreshGroupingList = true;
