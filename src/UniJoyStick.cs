@@ -218,8 +218,7 @@ public class UniJoyStick : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
         // radian ≈ 0.785 and power ≈ 0.707, which the sector test maps to UpRight.
         radian = Mathf.Atan2(touchPoint.y - ballCenterPos.y, touchPoint.x - ballCenterPos.x);
         power = touchPoint.magnitude / (int)moveAreaRadius;
-        EMUniJoyStickDirection currentDirection = JoyStickDirectionProssesor(radian, power);
-        this.direction = currentDirection;
+        this.direction = JoyStickDirectionProssesor(radian, power);
         Debug.Log("UpdateTouchPoint radian:" + radian + " , power:" + power + ", direction:" + this.direction + " ");
     }
 
@@ -239,27 +238,27 @@ public class UniJoyStick : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
     /// is Right and above 2.74 is Left; 1.17 to 1.96 is Up or Down depending on the sign, and the
     /// bands between are diagonals. Power under 0.3 is a dead zone that returns None.
     /// </summary>
-    private EMUniJoyStickDirection JoyStickDirectionProssesor(float r, float p)
+    private EMUniJoyStickDirection JoyStickDirectionProssesor(float angle, float strength)
     {
         EMUniJoyStickDirection currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionNone;
 
-        if (p < 0.3)
+        if (strength < 0.3)
         {
             return currentDirection;
         }
 
-        float temp = Mathf.Abs(r);
-        if (temp < 0.39)
+        float absAngle = Mathf.Abs(angle);
+        if (absAngle < 0.39)
         {
             currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionRight;
         }
-        else if (temp > 2.74)
+        else if (absAngle > 2.74)
         {
             currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionLeft;
         }
-        else if (temp > 1.17 && temp < 1.96)
+        else if (absAngle > 1.17 && absAngle < 1.96)
         {
-            if (r > 0)
+            if (angle > 0)
             {
                 currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionUp;
             }
@@ -268,9 +267,9 @@ public class UniJoyStick : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                 currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionDown;
             }
         }
-        else if (temp >= 1.96 && temp <= 2.74)
+        else if (absAngle >= 1.96 && absAngle <= 2.74)
         {
-            if (r > 0)
+            if (angle > 0)
             {
                 currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionUpLeft;
             }
@@ -279,9 +278,9 @@ public class UniJoyStick : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                 currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionDownLeft;
             }
         }
-        else if (temp >= 0.39 && temp <= 1.17)
+        else if (absAngle >= 0.39 && absAngle <= 1.17)
         {
-            if (r > 0)
+            if (angle > 0)
             {
                 currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionUpRight;
             }
@@ -293,7 +292,7 @@ public class UniJoyStick : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 
         // Abs never returns a negative value, so this only catches an angle of exactly 0, a point
         // straight right of the rest position, and turns Right into None there.
-        if (temp <= 0)
+        if (absAngle <= 0)
         {
             currentDirection = EMUniJoyStickDirection.EMUniJoyStickDirectionNone;
         }
@@ -306,9 +305,8 @@ public class UniJoyStick : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
     /////</summary>
     private bool OnTouchBegan(Vector2 touchPosition)
     {
-        Vector2 localPosition = touchPosition;
         this.isTouched = true;
-        UpdateTouchPoint(localPosition);
+        UpdateTouchPoint(touchPosition);
         // OnPointerDown and OnBeginDrag both come here, so a press that turns into a drag raises
         // onJoyStickActivated twice.
         JoyStickActivated();
@@ -334,10 +332,9 @@ public class UniJoyStick : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
     /////</summary>
     private void OnTouchMoved(Vector2 touchPosition)
     {
-        Vector2 localPosition = touchPosition;
         if (this.isTouched)
         {
-            UpdateTouchPoint(localPosition);
+            UpdateTouchPoint(touchPosition);
         }
     }
 
