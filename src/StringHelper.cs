@@ -8,20 +8,20 @@ public static class StringHelper
 		//中文字符按照2个字符长度
 		if (str.Length == 0) return 0;
 		ASCIIEncoding strEncoding = new ASCIIEncoding();
-		int tempLen = 0;
-		byte[] s = strEncoding.GetBytes(str);
-		for(int i=0; i<s.Length; i++)
+		int length = 0;
+		byte[] bytes = strEncoding.GetBytes(str);
+		for(int i=0; i<bytes.Length; i++)
 		{
-			if(s[i] == 63)
+			if(bytes[i] == 63)
 			{
-				tempLen += 2;
+				length += 2;
 			}
 			else
 			{
-				tempLen += 1;
+				length += 1;
 			}
 		}
-		return tempLen;
+		return length;
 	}
 
 	public static bool IsNullOrEmpty(this string s)

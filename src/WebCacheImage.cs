@@ -29,9 +29,9 @@ public class WebCacheImage : Image
 
 		LogHelper.Info(string.Format("图片是否已经缓存 url={0}", url));
 
-		string path = CacheHelper.GetString(url);
+		string fileName = CacheHelper.GetString(url);
 
-		if (string.IsNullOrEmpty(path))//本地没有缓存的数据
+		if (string.IsNullOrEmpty(fileName))//本地没有缓存的数据
 		{
 			LogHelper.Info("第一次加载这张图片");
 			SetPlaceHolder(image);
@@ -40,7 +40,7 @@ public class WebCacheImage : Image
 		else//本地已有缓存数据
 		{
 			LogHelper.Info("从缓存中load图片");
-			StartCoroutine(LoadLocalImage(path, image));
+			StartCoroutine(LoadLocalImage(fileName, image));
 		}
 	}
 
@@ -85,9 +85,9 @@ public class WebCacheImage : Image
 	/// <summary>
 	/// 加载本地图片
 	/// </summary>
-	private IEnumerator LoadLocalImage(string url, Image image)
+	private IEnumerator LoadLocalImage(string fileName, Image image)
 	{
-		string filePath = "file:///" + path + url;
+		string filePath = "file:///" + path + fileName;
 		WWW www = new WWW(filePath);
 		yield return www;
 		Texture2D texture = www.texture;

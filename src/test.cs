@@ -21,10 +21,10 @@ public class test : MonoBehaviour
     {
         
     }
-    public void sendTop(RectTransform lol) 
+    public void sendTop(RectTransform panel) 
     {
         // Unity UI draws later siblings over earlier ones, so moving this panel to the last
         // position shows it on top.
-        lol.SetAsLastSibling();
+        panel.SetAsLastSibling();
     }
 }
