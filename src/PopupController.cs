@@ -101,7 +101,7 @@ public class PopupController : Singleton<PopupController>
         // Returns null when nothing loads from the path, and the caller also gets null when the
         // instance has no PopupView component.
         if (popupObj == null) return null;
-        var popup = Instantiate(popupObj.gameObject) as GameObject;
+        var popup = Instantiate(popupObj.gameObject);
         return popup.GetComponent<PopupView>();
     }
 

@@ -92,9 +92,8 @@ public class WebCacheImage : Image
 		yield return www;
 		Texture2D texture = www.texture;
 		www.Dispose();
-		Sprite m_sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
 
-		image.sprite = m_sprite;
+		image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
 	}
 
 	//用来缓存图片的地方
