@@ -44,7 +44,7 @@ public class BackpackItem : MonoBehaviour
 
 	private void OnCellClick()
 	{
-		if (data.isCheck || BackpackManager.isCheckCount < 10)
+		if (data.isCheck || BackpackManager.isCheckCount < maxCheckCount)
 		{
 			data.isCheck = !data.isCheck;
 			mToggle.isOn = data.isCheck;

@@ -397,7 +397,7 @@ public class BackpackManager
                     }
                     else
                     {
-                        if (response.errCode == 80051)
+                        if (response.errCode == (int)EMErrorCode.SERVER_ERROR_80051)
                         {
                             SimpleBroadcastEvent.ReceiveErrorMessage((EMErrorCode)response.errCode);
                         }

@@ -226,7 +226,7 @@ public class BackpackViewController : BaseViewController
         }, (bool success, EMErrorCode error) => 
         {
             TipManager.Instance().DismissLoading();
-            if ((int) error == 0)
+            if (error == EMErrorCode.SUCCESS)
             {
                 BuyAndRecycleSuccessPopUpView view = Singleton<PopupController>.Instance.OpenPopup
                     (PopupController.PopupType.BuyAndRecycleSuccessPopUp) as BuyAndRecycleSuccessPopUpView;
