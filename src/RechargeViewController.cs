@@ -370,8 +370,7 @@ public class RechargeViewController : BaseViewController
 	{
 		if (success)
 		{
-			List<RechargeProduct> productsList = Singleton<UnityIAPManager>.Instance.GetProducts(this.productList);
-			this.productList = productsList;
+			this.productList = Singleton<UnityIAPManager>.Instance.GetProducts(this.productList);
 			OnDataSourceRefreshFinished();
 		}
 		else
@@ -422,7 +421,7 @@ public class RechargeViewController : BaseViewController
 		if (button.name == "ButtonYes")
 		{
 			Singleton<UnityIAPManager>.Instance.PurchaseProduct(product.storeInfo);
-			currency = (float)product.currencyPrice;
+			currency = product.currencyPrice;
 		}
 	}
 
@@ -465,7 +464,7 @@ public class RechargeViewController : BaseViewController
 				{
 					purchaseAmount = (rechargeProduct.mCoin + rechargeProduct.mCoinBonus);
 					product = rechargeProduct;
-					currency = (float)rechargeProduct.currencyPrice;
+					currency = rechargeProduct.currencyPrice;
 				}
 			}
 		}

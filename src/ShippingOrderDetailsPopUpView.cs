@@ -98,7 +98,7 @@ public class ShippingOrderDetailsPopUpView : PopupView
         }
         mainScrollView.content.DetachChildren();
         GameObject obj = (GameObject)Resources.Load("Prefabs/ShippingOrderListItemRemark", typeof(GameObject));
-        GameObject objInstance = (GameObject)GameObject.Instantiate(obj, mainScrollView.content);
+        GameObject.Instantiate(obj, mainScrollView.content);
         SetShippingItemRemark(_shippingOrderDetails.remark);
     }
 
@@ -135,7 +135,7 @@ public class ShippingOrderDetailsPopUpView : PopupView
             for (int i = 0; i < (orderItemsTmp.Count - count); i++)
             {
                 GameObject obj = (GameObject)Resources.Load("Prefabs/ShippingOrderListItem", typeof(GameObject));
-                GameObject objInstance = (GameObject)GameObject.Instantiate(obj, mainScrollView.content);
+                GameObject.Instantiate(obj, mainScrollView.content);
             }
             count = orderItemsTmp.Count;
         }

@@ -625,9 +625,7 @@ public class UserManager
         APIManager.GetHttp<GetBindPartnerUrlResponse>(url, null,
         (response) =>
         {
-            string partnerUrl = response.partner_link;
-
-            if (!StringHelper.IsNullOrEmpty(partnerUrl))
+            if (!StringHelper.IsNullOrEmpty(response.partner_link))
             {
                 SavePartnerId(response.partner_link);
             }
@@ -647,8 +645,7 @@ public class UserManager
 
     private static void SavePartnerId(string partnerUrl)
     {
-        string partnerId = StringHelper.SubToEndString(partnerUrl, "partnerId=", false, false);
-        ProductManager.partnerId = partnerId;
+        ProductManager.partnerId = StringHelper.SubToEndString(partnerUrl, "partnerId=", false, false);
         if (UserManager.hasLogin == false)
         {
             ProductManager.needRefreshGroupingList = true;
