@@ -74,13 +74,13 @@ public class BackpackViewController : BaseViewController
             if (mDataLoadedTipShowLeftTime <= 0)
             {
                 mLoadingTipStatus = LoadingTipStatus.None;
-                LoopListViewItem2 lastItem = mLoopListView.GetShownItemByItemIndex(0);
-                if (null == lastItem)
+                LoopListViewItem2 firstItem = mLoopListView.GetShownItemByItemIndex(0);
+                if (null == firstItem)
                 {
                     return;
                 }
-                UpdateRefreshTip(lastItem);
-                lastItem.CachedRectTransform.localPosition = new Vector3(0, -mLoadingTipItemHeight, 0);
+                UpdateRefreshTip(firstItem);
+                firstItem.CachedRectTransform.localPosition = new Vector3(0, -mLoadingTipItemHeight, 0);
                 mLoopListView.OnItemSizeChanged(0);
             }
         }

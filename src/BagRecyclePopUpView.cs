@@ -31,19 +31,19 @@ public class BagRecyclePopUpView : PopupView
 	{
 		List<string> list = new List<string>();
 		ids = new List<long>();
-		int num = 0;
+		int totalPrice = 0;
 		foreach (BackpackProduct item in _backpackProduct)
 		{
 			if (item.isCheck)
 			{
 				list.Add(item.name);
 				ids.Add(item.productId);
-				num += item.recyclePrice;
+				totalPrice += item.recyclePrice;
 			}
 		}
 		ShowRecycleList(list);
-		textRecycleTotal.text = num.ToString();
-		recycleAmount = num;
+		textRecycleTotal.text = totalPrice.ToString();
+		recycleAmount = totalPrice;
 	}
 
 	private void SetRecycleItem(string recycleProductName, int index)

@@ -69,9 +69,9 @@ public class BuyAndRecycleSuccessPopUpView : PopupView
 		else if (_currency == "MCOIN")
 		{
 			currencyIcon.sprite = MCOINIconSprite;
-			Color color2 = imageBgEffect.color;
-			color2.a = 1f;
-			imageBgEffect.color = color2;
+			Color color = imageBgEffect.color;
+			color.a = 1f;
+			imageBgEffect.color = color;
 			imageBgEffect.transform.localPosition = new Vector3(0f, 0f, 0f);
 			imageBgEffect.sprite = imageBgEffectSprite;
 			mainImage.sprite = mainMCOINSprite;

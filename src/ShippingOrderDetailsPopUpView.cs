@@ -111,40 +111,40 @@ public class ShippingOrderDetailsPopUpView : PopupView
         mainScrollView.content.DetachChildren();
         finalListAmount.Clear();
 
-        List<OrderItems> orderItemsTmp = new List<OrderItems>();
-        List<long> listItemIDTmp = new List<long>();
+        List<OrderItems> uniqueItems = new List<OrderItems>();
+        List<long> uniqueProductIds = new List<long>();
         foreach (OrderItems order in ShippingOrderDetails.GetOrderItems())
         {
-            if (!(listItemIDTmp.Contains(order.productId) == true))
+            if (!(uniqueProductIds.Contains(order.productId) == true))
             {
-                orderItemsTmp.Add(order);
-                listItemIDTmp.Add(order.productId);
+                uniqueItems.Add(order);
+                uniqueProductIds.Add(order.productId);
                 finalListAmount.Add(1);
             }
             else
             {
-                finalListAmount[listItemIDTmp.IndexOf(order.productId)]++;
+                finalListAmount[uniqueProductIds.IndexOf(order.productId)]++;
             }
 
         }
 
         int count = mainScrollView.content.childCount;
 
-        if (orderItemsTmp.Count > count)
+        if (uniqueItems.Count > count)
         {
-            for (int i = 0; i < (orderItemsTmp.Count - count); i++)
+            for (int i = 0; i < (uniqueItems.Count - count); i++)
             {
                 GameObject obj = (GameObject)Resources.Load("Prefabs/ShippingOrderListItem", typeof(GameObject));
                 GameObject.Instantiate(obj, mainScrollView.content);
             }
-            count = orderItemsTmp.Count;
+            count = uniqueItems.Count;
         }
 
         for (int i = 0; i < count; i++)
         {
-            if (orderItemsTmp.Count > i)
+            if (uniqueItems.Count > i)
             {
-                SetShippingItem(orderItemsTmp[i].picture, orderItemsTmp[i].productName, orderItemsTmp[i].cashCoupon, finalListAmount[i], i);
+                SetShippingItem(uniqueItems[i].picture, uniqueItems[i].productName, uniqueItems[i].cashCoupon, finalListAmount[i], i);
             }
             else
             {
