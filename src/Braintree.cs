@@ -28,10 +28,10 @@ public class Braintree : MonoBehaviour {
 
 	public void DropIn(float amount, int product_id, string bearer, PrirotixBraintreeDelegate callback = null){
 		myDelegate = callback;
-		string constString = URLManager.GetPayUrl();
+		string payUrl = URLManager.GetPayUrl();
 		//////////////////////////  Android  ///////////////////////////
 		AndroidJavaClass jc = new AndroidJavaClass("com.prirotix.braintreeplugin.BraintreePlugin");
-		jc.CallStatic("BraintreeDropIn", constString, this.gameObject.name, "braintree_callback", amount, product_id, bearer);
+		jc.CallStatic("BraintreeDropIn", payUrl, this.gameObject.name, "braintree_callback", amount, product_id, bearer);
 	}
 
 	//braintree callback

@@ -421,7 +421,7 @@ public class RechargeViewController : BaseViewController
 		if (button.name == "ButtonYes")
 		{
 			Singleton<UnityIAPManager>.Instance.PurchaseProduct(product.storeInfo);
-			currency = product.currencyPrice;
+			purchasePrice = product.currencyPrice;
 		}
 	}
 
@@ -464,7 +464,7 @@ public class RechargeViewController : BaseViewController
 				{
 					purchaseAmount = (rechargeProduct.mCoin + rechargeProduct.mCoinBonus);
 					product = rechargeProduct;
-					currency = rechargeProduct.currencyPrice;
+					purchasePrice = rechargeProduct.currencyPrice;
 				}
 			}
 		}
@@ -479,7 +479,7 @@ public class RechargeViewController : BaseViewController
 			{
 				ShowSuccess(this.purchaseAmount);
 				TipManager.Instance().showTip(LocalizationManager.GetTermTranslation("RechargeSuccess", true, 0, true, false, null, null));
-				AppsFlyerHandler.PurhCase(currency);
+				AppsFlyerHandler.PurhCase(purchasePrice);
 			}
 			else
 			{
@@ -507,5 +507,5 @@ public class RechargeViewController : BaseViewController
 		product = null;
 	}
 
-	private float currency;
+	private float purchasePrice;
 }
