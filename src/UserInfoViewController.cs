@@ -121,9 +121,9 @@ public class UserInfoViewController : BaseViewController
     /// </summary>
     public void OpenGameTeachingWebView()
     {
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("EnterTutorialSource", "user_info");
-        GoogleAnalyticsController.Instance.LogEvent("Watch_tutorial", dic);
+        Dictionary<string, string> eventParams = new Dictionary<string, string>();
+        eventParams.Add("EnterTutorialSource", "user_info");
+        GoogleAnalyticsController.Instance.LogEvent("Watch_tutorial", eventParams);
         uiWeb.LoadUrl("https://www.clawgame.example/tutorials");
         uiWeb.ShowUiWebView();
     }
@@ -159,10 +159,10 @@ public class UserInfoViewController : BaseViewController
         if (UserManager.GetUser().addresses != null && UserManager.GetUser().addresses.Count > 0)
         {
             textAddress.text = UserManager.GetUser().addresses[0].address;
-            foreach (Address a in UserManager.GetUser().addresses)
+            foreach (Address address in UserManager.GetUser().addresses)
             {
-                if (a.isDefault)
-                    textAddress.text = a.address;
+                if (address.isDefault)
+                    textAddress.text = address.address;
             }
         }
     }

@@ -367,16 +367,16 @@ public class UserManager
 
     public static Address GetAddress(int id)
     {
-        Address rs = null;
-        foreach (Address data in GetUser().addresses)
+        Address found = null;
+        foreach (Address address in GetUser().addresses)
         {
-            if (data.addressId == id)
+            if (address.addressId == id)
             {
-                rs = data;
+                found = address;
                 break;
             }
         }
-        return rs;
+        return found;
     }
 
     public static void SetDefaultAddress(int slot_id, Action loadingAction, Action<bool, string> completeAction)
@@ -390,9 +390,9 @@ public class UserManager
             }
             if (success)
             {
-                SetDefaultAddressRequest data = new SetDefaultAddressRequest(slot_id);
+                SetDefaultAddressRequest request = new SetDefaultAddressRequest(slot_id);
                 string url = RequestUrls.GetApiUrl(HostManager.memberHost, "setDefaultAddress");
-                APIManager.PostHttp<BaseResponse>(url, null, data.ToJson(),
+                APIManager.PostHttp<BaseResponse>(url, null, request.ToJson(),
                 (response) =>
                 {
                     foreach (Address address in GetUser().addresses)
@@ -655,8 +655,8 @@ public class UserManager
     private static string GetPhoneVersion()
     {
         string os = UnityEngine.SystemInfo.operatingSystem;
-        string[] dataSplitStr = os.Split(' ');
-        string version = dataSplitStr[2];
+        string[] osParts = os.Split(' ');
+        string version = osParts[2];
         string[] versionSplitStr = version.Split('.');
         os = versionSplitStr[0] + "_" + (versionSplitStr.Length > 1 ? versionSplitStr[1] : "0");
 

@@ -22,7 +22,7 @@ public class ZendeskController : Singleton<ZendeskController>
         ZDKConfig.AuthenticateJwtUserIdentity(UserManager.GetUser().userId);
         var fields = new Hashtable();
         fields[UIDfieldId] = UserManager.GetUser().userId;
-        ZDKUserProvider.SetUserFields(fields, singlecallback);
+        ZDKUserProvider.SetUserFields(fields, OnUserFieldsSet);
         ZDKConfig.SetCustomFields(fields);
 
         return this;
@@ -37,23 +37,23 @@ public class ZendeskController : Singleton<ZendeskController>
     public void ShowHelpCenterWithOptions()
     {
         ZDKHelpCenter.HelpCenterOptions options = new ZDKHelpCenter.HelpCenterOptions();
-        ZDKHelpCenter.ContactConfiguration cc = new ZDKHelpCenter.ContactConfiguration();
+        ZDKHelpCenter.ContactConfiguration contactConfiguration = new ZDKHelpCenter.ContactConfiguration();
         string carryingData = string.Empty;
         // Builds three lines, each ending in a newline: "UID: " plus the id, then the App Version
         // line, then the OS Version line.
         carryingData = "UID: " + UserManager.GetUser().userId + "\n";
         carryingData = carryingData + "App Version: " + URLManager.appVersion + "\n";
         carryingData = carryingData + "OS Version: " + SystemInfo.operatingSystem + "\n";
-        cc.AdditionalInfo = carryingData;
+        contactConfiguration.AdditionalInfo = carryingData;
         options.CollapseSections = true;
-        options.ContactConfiguration = cc;
+        options.ContactConfiguration = contactConfiguration;
         ZDKHelpCenter.ShowHelpCenter(options);
     }
 
     /// <summary>
     /// The result of SetUserFields, including any error, is ignored.
     /// </summary>
-    private void singlecallback(Hashtable arg1, ZDKError arg2)
+    private void OnUserFieldsSet(Hashtable fields, ZDKError error)
     {
     }
 
