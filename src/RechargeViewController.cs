@@ -370,8 +370,7 @@ public class RechargeViewController : BaseViewController
 	{
 		if (success)
 		{
-			List<RechargeProduct> productsList = Singleton<UnityIAPManager>.Instance.GetProducts(this.productList);
-			this.productList = productsList;
+			this.productList = Singleton<UnityIAPManager>.Instance.GetProducts(this.productList);
 			OnDataSourceRefreshFinished();
 		}
 		else
@@ -422,7 +421,7 @@ public class RechargeViewController : BaseViewController
 		if (button.name == "ButtonYes")
 		{
 			Singleton<UnityIAPManager>.Instance.PurchaseProduct(product.storeInfo);
-			currency = (float)product.currencyPrice;
+			purchasePrice = product.currencyPrice;
 		}
 	}
 
@@ -465,7 +464,7 @@ public class RechargeViewController : BaseViewController
 				{
 					purchaseAmount = (rechargeProduct.mCoin + rechargeProduct.mCoinBonus);
 					product = rechargeProduct;
-					currency = (float)rechargeProduct.currencyPrice;
+					purchasePrice = rechargeProduct.currencyPrice;
 				}
 			}
 		}
@@ -480,7 +479,7 @@ public class RechargeViewController : BaseViewController
 			{
 				ShowSuccess(this.purchaseAmount);
 				TipManager.Instance().showTip(LocalizationManager.GetTermTranslation("RechargeSuccess", true, 0, true, false, null, null));
-				AppsFlyerHandler.PurhCase(currency);
+				AppsFlyerHandler.PurhCase(purchasePrice);
 			}
 			else
 			{
@@ -508,5 +507,5 @@ public class RechargeViewController : BaseViewController
 		product = null;
 	}
 
-	private float currency;
+	private float purchasePrice;
 }
